@@ -1,0 +1,66 @@
+using UnityEngine;
+using System.Collections;
+using SparkleGame;
+using PixelCrushers.DialogueSystem;
+
+public class CheckForceUnlock : MonoBehaviour {
+
+	// Use this for initialization
+	IEnumerator Start () {
+		// Waits two frames so the game data and quest state are loaded before they are read.
+		yield return 0; // Here to avoid not loading gamecontext yet
+		yield return 0;
+		CheckQuests();
+	}
+
+	public void CheckQuests(){
+
+		string strLevelsQuests = string.Empty;
+		string strLevelsQuests_names = string.Empty;
+
+		foreach(levelInfo level in SparkleData.instance.data.levels){
+			strLevelsQuests += level.associatedQuests+"|";
+			string[] list = level.associatedQuests.Split("|"[0]);
+			for(int i = 0; i < list.Length; i++){
+				// Adds one name entry per quest, so pullLevelQuests_names lines up index by index
+				// with the quests.
+				strLevelsQuests_names += level.info.Name.value[0]+"|";
+			}
+		}
+		
+		string[] pullLevelQuests = strLevelsQuests.Split("|"[0]);
+		string[] pullLevelQuests_names = strLevelsQuests_names.Split("|"[0]);
+		
+		foreach(string quest in pullLevelQuests){
+			// An empty entry stops the whole scan, so a level with empty associatedQuests hides
+			// the quests of every level after it.
+			if(quest == string.Empty){
+				break;
+			}
+
+			QuestState state = QuestLog.GetQuestState(quest);
+
+			if(state == QuestState.Success){
+				if(quest == "River Tenants"){
+					ForceUnlockLastLevel();
+				}
+			}
+		}
+	}
+
+	public void ForceUnlockLastLevel(){
+		Debug.Log("FORCE UNLOCK");
+		// Switch 15 is always set to 2, while the last level unlocks only if switch 16 is already
+		// 2.
+		SparkleGameManager.instance.currentGameBlock.currentBlockSwitches[15].intValue = 2; // Collectable dialogue check
+		if(SparkleGameManager.instance.currentGameBlock.currentBlockSwitches[16].intValue == 2){
+			// Add does not check for duplicates, so running this again puts level 9 in the list a
+			// second time.
+			SparkleGameManager.instance.currentGameBlock.unlockedLevels.Add(9); // Finally unlocking last level
+			foreach(updateWorldLevelButtonIcon u in SparkleGameManager.instance.uwlbi){
+				u.updateWorldLevelIcon();
+			}
+			SparkleCommunityManager.instance.unlockAchivement(12);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+
+/// <summary>
+/// Empty component. It does not implement IPlatform.
+/// </summary>
+public class IOSPlatform : MonoBehaviour 
+{
+}

@@ -1,0 +1,213 @@
+using UnityEngine;
+using System.Collections.Generic;
+  
+using PixelCrushers.DialogueSystem;
+using SparkleGame;
+
+[System.Serializable]
+public class uiQuestObject
+{
+	public GameObject root = null;
+	public UIAnchor anchor = null;
+	public UILabel title = null;
+	public UILabel progress = null;
+	public UISprite sprite = null;
+}
+
+public class SparkleQuestManager : MonoBehaviour 
+{
+	/// <summary>
+	/// Set in Start, so callers before Start see null.
+	/// </summary>
+	public static SparkleQuestManager instance;
+	string[] currentQuestsNames;
+	
+	GameObject panelRoot;
+	
+	List<uiQuestObject> questUIs = new List<uiQuestObject>();
+	
+	int latestLVLID = -1;
+	
+	
+	List<GameObject> temporaryQuestLogEntries = new List<GameObject>();
+	
+	
+	
+	void Start () 
+	{
+		instance = this;
+	}
+	
+	
+	// use before starting new game
+	public void resetCurrentValues()
+	{
+		
+		string[] allQ = PixelCrushers.DialogueSystem.QuestLog.GetAllQuests();
+		foreach(string q in allQ)
+		{
+			PixelCrushers.DialogueSystem.QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(q);
+			if(state == QuestState.Active)
+			{
+				// Only active quests have their counter reset to zero; other states keep their
+				// value.
+				DialogueLua.SetItemField (q, "ValueCurrent", 0);
+			}
+		}
+	}
+	
+	public void initialize(int lvlID)
+	{
+		
+		// -1 means "redraw the last level", which is how updateQuest refreshes the HUD.
+		if(lvlID == -1)
+		{
+			lvlID = latestLVLID;
+		}
+		else
+		{
+			latestLVLID = lvlID;
+		}
+		if(lvlID < 0)
+		{
+			Debug.LogWarning("Wrong lvlID - can't display On Screen Quest Log!");
+			return;
+		}
+		panelRoot = GameObject.Find("Panel - GUI");
+		
+		// destroy previously used UI for quest log
+		for(int n=1;n<questUIs.Count;n++)
+		{
+			Destroy(questUIs[n].root);
+		}
+		
+		// assign only first slot from QuestUI's pool - there is template UI placed in scene so there is no need to instantiate it again
+		GameObject firstUI = GameObject.Find("Window_quest_");
+		uiQuestObject q = new uiQuestObject();
+		q.root = firstUI;
+		q.anchor = firstUI.GetComponent("UIAnchor") as UIAnchor;
+		q.title = (firstUI.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel);
+		q.progress = (firstUI.transform.Find("Quest_progress").gameObject.GetComponent("UILabel") as UILabel);
+		q.sprite = (firstUI.transform.Find("questSeparator").gameObject.GetComponent("UISprite") as UISprite);
+		
+		q.title.text = string.Empty;
+		q.progress.text = string.Empty;
+		q.sprite.color = new Color(1f, 1f, 1f, 0f);
+		
+		
+		// clean up remaining items in questUIs list
+		questUIs.Clear();
+		// add template UI
+		questUIs.Add(q);
+		
+		string questsPicker = SparkleData.instance.data.levels[lvlID].associatedQuests;
+		// associatedQuests lists quest names separated by '|'.
+		currentQuestsNames =  questsPicker.Split('|');
+	}
+	
+	public void updateQuest(string questName, int value)
+	{
+		// ValueCurrent is a Lua item field, so progress lives in Dialogue System data, not in this
+		// class.
+		int itemValueCurrent = DialogueLua.GetItemField(questName, "ValueCurrent").AsInt;
+
+		itemValueCurrent += value;
+		DialogueLua.SetItemField (questName, "ValueCurrent", itemValueCurrent);
+		
+		initialize(-1);
+	}
+	
+	public void showMenuQuestLog()
+	{
+	
+		foreach(GameObject go in temporaryQuestLogEntries)
+		{
+			Destroy(go);
+		}
+		temporaryQuestLogEntries.Clear();
+		string questsPicker = string.Empty;
+		string levelPicker = string.Empty;
+		foreach(levelInfo lvl in SparkleData.instance.data.levels)
+		{
+			// Each level adds a trailing '|', so the joined string ends in an empty entry; the
+			// loop below stops at the first empty name.
+			questsPicker += lvl.associatedQuests + '|';
+			string[] ql = lvl.associatedQuests.Split('|');
+			for(int y=0;y<ql.Length;y++)
+			{
+				// Adds one level name per quest of that level, so the two arrays stay aligned by
+				// index.
+				levelPicker += lvl.info.Name.value[0] + '|';
+			}
+		}
+		
+		string[] currentQuestsNames =  questsPicker.Split('|');
+		string[] currentLevelNames =  levelPicker.Split('|');
+		GameObject questTemplate = GameObject.Find("Window_questLog");
+		GameObject questParent = GameObject.Find("QuestLog_scrollView");
+		int g = 0;
+		foreach(string q in currentQuestsNames)
+		{
+			// crutch for 2 more pipes in questPicker
+			if(q == string.Empty)
+				 break;
+				
+			QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(q);
+			if(state == QuestState.Active || state == QuestState.Success)
+			{
+				
+				// Only the first name in the list reuses the scene template; every other shown
+				// quest gets a clone.
+				if(System.Array.IndexOf(currentQuestsNames, q) == 0)
+				{
+					(questTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[System.Array.IndexOf(currentQuestsNames, q)] + " : " + q;
+					(questTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).text = DialogueLua.GetItemField(q, "Description").AsString;
+					if(state == QuestState.Success)
+					{
+						(questTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).color = Color.gray ;
+						(questTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).color = Color.gray ;
+						
+						(questTemplate.transform.Find("successSprite").gameObject.GetComponent("UISprite") as UISprite).color = new Color(1f, 1f, 1f, 1f);
+					}
+					else
+					{
+						(questTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).color = Color.white;
+						(questTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).color = Color.white ;
+						
+						(questTemplate.transform.Find("successSprite").gameObject.GetComponent("UISprite") as UISprite).color = new Color(1f, 1f, 1f, 0f);
+					}
+					(questTemplate.transform.Find("separator").gameObject.GetComponent("UISprite") as UISprite).alpha = 0.5f;
+				}
+				else
+				{
+					GameObject qTemplate = Instantiate(questTemplate, questTemplate.transform.position, questTemplate.transform.rotation) as GameObject;
+					qTemplate.transform.parent = questParent.transform;
+					qTemplate.transform.localScale = Vector3.one;
+					// Each shown entry moves 150 units lower; hidden quests leave no gap.
+					qTemplate.transform.localPosition = questTemplate.transform.localPosition + new Vector3(0f,g,0f);
+					(qTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[System.Array.IndexOf(currentQuestsNames, q)] + " : " + q;
+					(qTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).text = DialogueLua.GetItemField(q, "Description").AsString;
+					
+					temporaryQuestLogEntries.Add(qTemplate);
+					
+					if(state == QuestState.Success)
+					{
+						(qTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).color = Color.gray ;
+						(qTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).color = Color.gray ;
+						
+						(qTemplate.transform.Find("successSprite").gameObject.GetComponent("UISprite") as UISprite).color = new Color(1f, 1f, 1f, 1f);
+					}
+					else
+					{
+						(qTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).color = Color.white;
+						(qTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).color = Color.white ;
+						
+						(qTemplate.transform.Find("successSprite").gameObject.GetComponent("UISprite") as UISprite).color = new Color(1f, 1f, 1f, 0f);
+					}
+					(qTemplate.transform.Find("separator").gameObject.GetComponent("UISprite") as UISprite).alpha = 0.5f;
+				}
+				g-=150;
+			}
+		}
+	}
+}

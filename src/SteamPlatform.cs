@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component. It does not implement IPlatform.
+/// </summary>
+public class SteamPlatform : MonoBehaviour 
+{
+}

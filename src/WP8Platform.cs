@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Empty component. It does not implement IPlatform.
+/// </summary>
+public class WP8Platform : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class unpauseOnEnable : MonoBehaviour {
+
+	void OnEnable() {
+		SparkleGameManager.instance.unpauseGame();
+	}
+}
