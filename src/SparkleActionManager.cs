@@ -282,7 +282,7 @@ public class SparkleActionManager : MonoBehaviour
 				
 				if(_a.keys[_currentKey]._sparkleGroupType == sparkleGameKeyType.unlockAchivement){
 
-
+					SparkleCommunityManager.instance.unlockAchivement(_a.keys[_currentKey].intVariable);
 				}
 				
 				if(_a.keys[_currentKey]._sparkleGroupType == sparkleGameKeyType.setAchivementProgress){
@@ -318,7 +318,7 @@ public class SparkleActionManager : MonoBehaviour
 				ParticleSystem ps = _a.keys[_currentKey].objectToOperate.GetComponent<ParticleSystem>();
 				
 				//handle emission
-				if(_a.keys[_currentKey]._particleGroupType == particleKeyType.emission){
+				if(_a.keys[_currentKey]._particleGroupType == particlesKeyType.emission){
 					ps.emissionRate = _a.keys[_currentKey].floatVariable;
 				}
 
@@ -346,7 +346,7 @@ public class SparkleActionManager : MonoBehaviour
 			//Screen Fader Action Group
 			if(_a.keys[_currentKey]._group == actionKeyGroup.ScreenFader){
 			
-				if(_a.keys[_currentKey]._screenFaderGroupType == screenFaderGroupType.colorBlink){
+				if(_a.keys[_currentKey]._screenFaderGroupType == screenFaderKeyType.colorBlink){
 					StartCoroutine(screenFader.instance.blinkScreen(
 						_a.keys[_currentKey].colorVariable,0.2f, _a.keys[_currentKey].floatVariable
 					));

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SparkleGame;
 
 [RequireComponent (typeof (Rigidbody))]
 [RequireComponent(typeof(SparklePlayer))]

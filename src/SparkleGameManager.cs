@@ -94,6 +94,8 @@ public class SparkleGameManager : MonoBehaviour
 
     void Start()
     {
+        Platform.Initialize();
+        Platform.Current.Authenticate(null);
         instance = this;
 
         soundPlayer.instance.playSound(SparkleData.instance.data.menuBGM, soundPlayer.instance.defaultSettings, Vector3.zero, true);
@@ -486,7 +488,7 @@ public class SparkleGameManager : MonoBehaviour
             tmpList.Add(0);
             tmpList.Add(1);
 
-            currentGameBlock = new saveGameBlock(gameVersion, pickedSlot, tmpSlotName, tmpSparkleName, tmpPlayer, tmpPersData, new List<int>(), new List<int>(), tmpList, Vector3.zero, 0);
+            currentGameBlock = new saveGameBlock(gameVersion, pickedSlot, tmpSlotName, tmpSparkleName, tmpPlayer, tmpPersData, new List<int>(), tmpList, new List<int>(), Vector3.zero, 0);
 
 
             currentGameBlock.player.info.Name.value[0] = tmpSparkleName;
@@ -802,9 +804,31 @@ public class SparkleGameManager : MonoBehaviour
         isWorldPaused = worldPause;
     }
 
+    /// <summary>
+    /// Shows the HUD's gene-lab button while the player has levels not yet spent on genes.
+    /// </summary>
     public void checkLvlHUDButton()
     {
+        // Kept once found, since GameObject.Find no longer finds the button while it is hidden.
+        if (geneLabButton == null)
+        {
+            GameObject HUD = GameObject.Find("Panel - GUI");
+            if (HUD)
+            {
+                Transform button = HUD.transform.Find("Button - GeneLab");
+                if (button)
+                {
+                    geneLabButton = button.gameObject;
+                }
+            }
+        }
+        if (geneLabButton)
+        {
+            geneLabButton.SetActive(currentGameBlock.player.level > currentGameBlock.player.usedLevels);
+        }
     }
+
+    private GameObject geneLabButton;
 
     /// <summary>
     /// Toggles only when the three pause flags agree; a mixed state, a dialogue or a player

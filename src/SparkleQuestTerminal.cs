@@ -90,6 +90,27 @@ public class SparkleQuestTerminal : MonoBehaviour
 	{
 		if(other.tag == "Player" && _interactionType == questTerminalInteractionType.OnTriggerExit ) 
 		{
+			// Does on leaving what an OnTriggerEnter terminal does on entry; the too-low-level
+			// message was already shown when the player entered.
+			if(SparkleGameManager.instance.currentGameBlock.player.level >= playerLevelRequirement)
+			{
+				if(conditionQuestName != string.Empty)
+				{
+					QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(conditionQuestName);
+					if(_questMustBe == state)
+					{
+						execute(true, string.Empty);
+					}
+					else if(_questMustBe == QuestState.Unassigned && state == QuestState.Active)
+					{
+						execute(false, "Quest Already Active");
+					}
+				}
+				else
+				{
+					execute(true, string.Empty);
+				}
+			}
 		}
 	}
 	

@@ -85,10 +85,20 @@ public class SparkleSettingsManager : MonoBehaviour {
 
   	public bool IsGamePadConnected(){
 		bool isConnected = false;
+		// Unity keeps an empty name in the list for a pad that has been unplugged.
+		foreach(string joystickName in Input.GetJoystickNames()){
+			if (!string.IsNullOrEmpty(joystickName)){
+				isConnected = true;
+			}
+		}
    		return isConnected;
 	}
 	
 	private void setupControllerInput(){
+		if (UICamera.eventHandler != null){
+			UICamera.eventHandler.useController = currentSettings.useController;
+			UICamera.eventHandler.useMouse = !currentSettings.useController;
+		}
 	}
 	
 	public void saveSettings(){

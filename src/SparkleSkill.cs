@@ -55,8 +55,13 @@ public class SparkleSkill : MonoBehaviour {
 			doubleClik = true;
 		}
 		
-		// timer is never reset here, so the indicator comes back only once per deactivation in
-		// executeSkill.
+		if (doubleClik && timer >= cooldown && _type == skillType.DoubleClick){
+			executeSkill();
+			timer = 0;
+		}
+		
+		// A double click once the cooldown has run out runs the skill and restarts the timer, so
+		// the indicator hidden by executeSkill comes back once the cooldown has run again.
 		if (timer <= cooldown){
 			timer += Time.deltaTime;
 		}

@@ -1,7 +1,9 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
-/// Only runs the base skill. immuneTime is not read here.
+/// Runs the base skill, then keeps the owner immune to damage (isUnderImmuneSkill) for immuneTime
+/// seconds.
 /// </summary>
 public class immuneToAll : SparkleSkill {
 
@@ -15,5 +17,16 @@ public class immuneToAll : SparkleSkill {
     public override void executeSkill()
     {
         base.executeSkill();
+        // Restarting the coroutine gives a fresh immuneTime, so an earlier run cannot end the new
+        // one early.
+        StopCoroutine("immune");
+        StartCoroutine("immune");
+    }
+
+    IEnumerator immune()
+    {
+        owner.isUnderImmuneSkill = true;
+        yield return new WaitForSeconds(immuneTime);
+        owner.isUnderImmuneSkill = false;
     }
 }

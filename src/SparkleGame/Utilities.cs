@@ -4,19 +4,6 @@ using PixelCrushers.DialogueSystem;
 
 namespace SparkleGame
 {
-    public struct Stats
-    {
-        public float speed;
-        public float attack;
-        public float defence;
-        public float maxHp;
-        public float agility;
-        public float absorptionRange;
-        public float absorptionDelay;
-        public float friction;
-        public float throtle;
-    }
-
     public struct Factions
     {
         public string faction1;

@@ -98,8 +98,8 @@ namespace SparkleGame
 		}
 
 		/// <summary>
-		/// Stats is a struct, so this returns an independent value with each field copied one by
-		/// one.
+		/// Stats is a class, so this returns a new Stats with each field copied one by one,
+		/// independent of the original.
 		/// </summary>
 		public static Stats copyStats(Stats statToCopy){
             return new Stats()

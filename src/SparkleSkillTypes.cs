@@ -1,0 +1,7 @@
+/// <summary>
+/// What triggers a skill.
+/// </summary>
+public enum skillType
+{
+	DoubleClick
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// What a channel with a TMP_realitimeVolumeAdjust plays.
+/// </summary>
+public enum audioSourceType
+{
+	Music,
+	SFX
+}
