@@ -472,6 +472,20 @@ namespace UnityEngine
 				ComponentAdded(to);
 			}
 		}
+		/// <summary>As Unity's serialisation does, a serialized field of a [Serializable] class or list type is never null.</summary>
+		internal static void FillSerializedFields(Component c)
+		{
+			if (IsEngineType(c.GetType())) return;
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (!IsSerialized(f, false) || f.GetValue(c) != null || typeof(Object).IsAssignableFrom(ft) || ft == typeof(string)) continue;
+					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if ((ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) || (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null))
+						f.SetValue(c, Activator.CreateInstance(ft));
+				}
+		}
 		static bool IsEngineType(Type t) { return t.Assembly == typeof(Object).Assembly || t.Namespace != null && t.Assembly.GetName().Name == "Plugins"; }
 		internal static bool IsSerialized(FieldInfo f, bool engineType)
 		{

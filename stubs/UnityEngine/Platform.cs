@@ -1,0 +1,86 @@
+// Part of the Unity engine stand-in: Social (plain sign-in and achievements that print what they are given) and the UnityEngine.UI namespace placeholder.
+using System;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public enum UserState { Online = 0, OnlineAndAway = 1, OnlineAndBusy = 2, Offline = 3, Playing = 4 }
+
+	public interface IUserProfile
+	{
+		string userName { get; }
+		string id { get; }
+		bool isFriend { get; }
+		UserState state { get; }
+		Texture2D image { get; }
+	}
+
+	public interface ILocalUser : IUserProfile
+	{
+		void Authenticate(Action<bool> callback);
+		bool authenticated { get; }
+		bool underage { get; }
+	}
+
+	public interface ISocialPlatform
+	{
+		ILocalUser localUser { get; }
+		void ReportProgress(string achievementID, double progress, Action<bool> callback);
+		void ShowAchievementsUI();
+		void ShowLeaderboardUI();
+	}
+
+	// The plain platform: the local user signs in at once; the rest prints what it is given.
+	public class LocalSocialPlatform : ISocialPlatform
+	{
+		class LocalUser : ILocalUser
+		{
+			bool signedIn;
+			public string userName { get { return "LocalUser"; } }
+			public string id { get { return "0"; } }
+			public bool isFriend { get { return false; } }
+			public UserState state { get { return signedIn ? UserState.Online : UserState.Offline; } }
+			public Texture2D image { get { return null; } }
+			public bool authenticated { get { return signedIn; } }
+			public bool underage { get { return false; } }
+			public void Authenticate(Action<bool> callback)
+			{
+				signedIn = true;
+				if (callback != null) callback(true);
+			}
+		}
+
+		readonly LocalUser user = new LocalUser();
+		public ILocalUser localUser { get { return user; } }
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			Debug.Log("Social.ReportProgress " + achievementID + " " + progress.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			if (callback != null) callback(true);
+		}
+		public void ShowAchievementsUI() { Debug.Log("Social.ShowAchievementsUI"); }
+		public void ShowLeaderboardUI() { Debug.Log("Social.ShowLeaderboardUI"); }
+	}
+}
+
+namespace UnityEngine
+{
+	public static class Social
+	{
+		static ISocialPlatform active;
+		public static ISocialPlatform Active
+		{
+			get { if (active == null) active = new LocalSocialPlatform(); return active; }
+			set { active = value; }
+		}
+		public static ILocalUser localUser { get { return Active.localUser; } }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
+		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
+		public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
+	}
+}
+
+// A script has `using UnityEngine.UI;`: the namespace has to exist.
+namespace UnityEngine.UI
+{
+	internal static class NamespacePlaceholder { }
+}
