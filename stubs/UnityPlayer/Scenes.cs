@@ -274,7 +274,9 @@ namespace UnityPlayer
 			Mesh("BGPlane", scene);
 			GameObject plane = Obj("worldPlane", scene);
 			plane.layer = 8;
-			plane.AddComponent<BoxCollider>().size = new Vector3(1000, 0.1f, 1000);
+			BoxCollider planeCollider = plane.AddComponent<BoxCollider>();
+			planeCollider.size = new Vector3(1000, 0.1f, 1000);
+			planeCollider.isTrigger = true;
 			GameObject logic = Obj("Game", scene);
 			SZero_optimisation layers = logic.AddComponent<SZero_optimisation>();
 			for (int i = 0; i < 10; i++) layers.layers.Add(Obj(i.ToString(), logic.transform).transform);
@@ -285,6 +287,7 @@ namespace UnityPlayer
 			movie.endTXT2_mat = Add<SpriteRenderer>("EndText2", outro.transform);
 			end.SetActive(false);
 			logic.AddComponent<SZero_Game>().endGameEntity = end;
+			logic.AddComponent<unpauseOnEnable>();
 		}
 
 		// ---------------------------------------------------------------- 00_gallery
