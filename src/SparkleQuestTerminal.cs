@@ -59,25 +59,7 @@ public class SparkleQuestTerminal : MonoBehaviour
 		{
 			if(_interactionType == questTerminalInteractionType.OnTriggerEnter)
 			{
-				if(conditionQuestName != string.Empty)
-				{
-					QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(conditionQuestName);
-					// When a condition quest is set, the terminal acts only if that quest's state
-					// equals _questMustBe.
-					if(_questMustBe == state)
-					{
-						execute(true, string.Empty);	
-					}
-					else if(_questMustBe == QuestState.Unassigned && state == QuestState.Active)
-					{
-						execute(false, "Quest Already Active");
-					}
-				}
-				else
-				{
-					execute(true, string.Empty);	
-				}
-				
+				interact();
 			}
 		}
 		else if(other.tag == "Player" && SparkleGameManager.instance.currentGameBlock.player.level < playerLevelRequirement)
@@ -86,30 +68,39 @@ public class SparkleQuestTerminal : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// What the terminal does when the player reaches it, on entry or on exit as set.
+	/// </summary>
+	void interact()
+	{
+		if(conditionQuestName != string.Empty)
+		{
+			QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(conditionQuestName);
+			// When a condition quest is set, the terminal acts only if that quest's state
+			// equals _questMustBe.
+			if(_questMustBe == state)
+			{
+				execute(true, string.Empty);	
+			}
+			else if(_questMustBe == QuestState.Unassigned && state == QuestState.Active)
+			{
+				execute(false, "Quest Already Active");
+			}
+		}
+		else
+		{
+			execute(true, string.Empty);	
+		}
+	}
+	
 	void OnTriggerExit(Collider other) 
 	{
 		if(other.tag == "Player" && _interactionType == questTerminalInteractionType.OnTriggerExit ) 
 		{
-			// Does on leaving what an OnTriggerEnter terminal does on entry; the too-low-level
-			// message was already shown when the player entered.
+			// The too-low-level message was already shown when the player entered.
 			if(SparkleGameManager.instance.currentGameBlock.player.level >= playerLevelRequirement)
 			{
-				if(conditionQuestName != string.Empty)
-				{
-					QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(conditionQuestName);
-					if(_questMustBe == state)
-					{
-						execute(true, string.Empty);
-					}
-					else if(_questMustBe == QuestState.Unassigned && state == QuestState.Active)
-					{
-						execute(false, "Quest Already Active");
-					}
-				}
-				else
-				{
-					execute(true, string.Empty);
-				}
+				interact();
 			}
 		}
 	}
