@@ -1,6 +1,7 @@
 // Stand-in for the Google Play Games plug-in for Unity (GooglePlayGames, GooglePlayGames.BasicApi,
 // GooglePlayGames.OurUtils): the client configuration and the platform's initialize/activate/sign-out state.
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using GooglePlayGames.BasicApi;
 
 namespace GooglePlayGames.BasicApi
@@ -61,9 +62,12 @@ namespace GooglePlayGames
 			return Instance;
 		}
 
+		/// <summary>Marks the platform signed out; the engine's local social user is signed out too, by putting a
+		/// fresh local platform (whose user is not signed in) in place of the active one.</summary>
 		public void SignOut()
 		{
 			IsSignedOut = true;
+			if (Social.Active != null && Social.Active.GetType() == typeof(LocalSocialPlatform)) Social.Active = new LocalSocialPlatform();
 			OurUtils.Logger.d("signed out");
 		}
 	}
