@@ -502,8 +502,8 @@ public class SparklePlayer : MonoBehaviour
 	
 	public void checkExperience()
 	{
-		// Level 50 is the cap; beyond it no level-up is checked.
-		if(player.level == 50)
+		// Level 50 is the cap; beyond it no level-up is checked (the end of the game sets 51).
+		if(player.level >= 50)
 			return;
 			
 		int xpRequire = (int)SparkleData.instance.data.experienceCurve.Evaluate(player.level+1);
