@@ -35,6 +35,7 @@ namespace UnityEngine
 			sceneBuilders.Clear(); resourceBuilders.Clear(); resourceCache.Clear();
 			pendingLevel = null; building = 0; Frame = 0; QuitRequested = false; BuildingAssets = false;
 			Time.Reset(); Input.Reset(); Physics.Reset();
+			Social.Active = null; // a new run starts with the local user signed out
 			Application.loadedLevelName = string.Empty; Application.isLoadingLevel = false;
 		}
 

@@ -93,6 +93,7 @@ namespace UnityPlayer
 			uiCamera.AddComponent<Camera>();
 			uiCamera.AddComponent<UICamera>();
 			Add<ContinueButton>("Continue Button", game.transform);
+			game.AddComponent<updateQuestLogOnDialogEnd>(); // beside the dialogue: redraws the quest HUD when a conversation ends
 			GameObject social = Button("Button - Social", game.transform);
 			social.AddComponent<SocialButton>();
 
