@@ -294,7 +294,11 @@ namespace UnityEngine
 			{
 				bool active = go.activeInHierarchy;
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-				foreach (Component c in go.components.ToArray()) DestroyComponent(c, active);
+				// As in Unity, every component still finds its siblings in its OnDisable and OnDestroy.
+				Component[] components = go.components.ToArray();
+				foreach (Component c in components) DestroyMessage(c, active, "OnDisable");
+				foreach (Component c in components) DestroyMessage(c, active, "OnDestroy");
+				foreach (Component c in components) Forget(c);
 				go.destroyed = true;
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				scene.Remove(go);
@@ -305,15 +309,26 @@ namespace UnityEngine
 			if (comp != null) { DestroyComponent(comp, comp.gameObject.activeInHierarchy); comp.gameObject.components.Remove(comp); return; }
 			obj.destroyed = true;
 		}
-		static void DestroyComponent(Component c, bool active)
+		/// <summary>OnDisable (its coroutines stopped first) or OnDestroy to a live behaviour being destroyed.</summary>
+		static void DestroyMessage(Component c, bool active, string message)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb != null && mb.awoken && !mb.destroyed)
+			if (mb == null || !mb.awoken || mb.destroyed) return;
+			if (message == "OnDisable")
 			{
 				StopCoroutines(mb, null, null);
-				if (active && mb.enabled) CallMessage(mb, "OnDisable");
-				CallMessage(mb, "OnDestroy");
+				if (!active || !mb.enabled) return;
 			}
+			CallMessage(mb, message);
+		}
+		static void DestroyComponent(Component c, bool active)
+		{
+			DestroyMessage(c, active, "OnDisable");
+			DestroyMessage(c, active, "OnDestroy");
+			Forget(c);
+		}
+		static void Forget(Component c)
+		{
 			c.destroyed = true;
 			Physics.Forget(c);
 		}

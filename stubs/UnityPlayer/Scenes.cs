@@ -146,10 +146,12 @@ namespace UnityPlayer
 			SphereCollider pickup = head.AddComponent<SphereCollider>();
 			pickup.isTrigger = true;
 			head.AddComponent<SphereCollider>().radius = 0.5f;
-			SparklePlayer sparkle = head.AddComponent<SparklePlayer>();
-			sparkle.playerInstance = true;
+			// The controller comes first: its Start sets currentPlayer, which SparklePlayer's Start
+			// uses for a loaded game (its RequireComponent adds the SparklePlayer after it).
 			SparkleController controller = head.AddComponent<SparkleController>();
 			controller.lookTarget = look;
+			SparklePlayer sparkle = head.GetComponent<SparklePlayer>();
+			sparkle.playerInstance = true;
 			SparkleTail chain = head.AddComponent<SparkleTail>();
 			chain._player = sparkle;
 			chain.head = head.transform;
