@@ -103,6 +103,36 @@ public class SparkleQuestManager : MonoBehaviour
 		string questsPicker = SparkleData.instance.data.levels[lvlID].associatedQuests;
 		// associatedQuests lists quest names separated by '|'.
 		currentQuestsNames =  questsPicker.Split('|');
+		
+		// list the level's active and succeeded quests with their current value: the template
+		// holds the first, each further one gets a copy placed below it
+		float shiftY = 0f;
+		foreach(string questName in currentQuestsNames)
+		{
+			QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(questName);
+			if(state != QuestState.Active && state != QuestState.Success)
+				continue;
+			uiQuestObject entry = q;
+			if(q.title.text != string.Empty)
+			{
+				GameObject copy = Instantiate(firstUI, firstUI.transform.position, firstUI.transform.rotation) as GameObject;
+				copy.transform.parent = firstUI.transform.parent;
+				copy.transform.localScale = Vector3.one;
+				shiftY -= 40f;
+				copy.transform.localPosition = firstUI.transform.localPosition + new Vector3(0f, shiftY, 0f);
+				entry = new uiQuestObject();
+				entry.root = copy;
+				entry.anchor = copy.GetComponent<UIAnchor>();
+				entry.title = copy.transform.Find("Quest_label").GetComponent<UILabel>();
+				entry.progress = copy.transform.Find("Quest_progress").GetComponent<UILabel>();
+				entry.sprite = copy.transform.Find("questSeparator").GetComponent<UISprite>();
+				questUIs.Add(entry);
+			}
+			entry.title.text = questName;
+			entry.title.color = state == QuestState.Success ? Color.gray : Color.white;
+			entry.progress.text = "" + DialogueLua.GetItemField(questName, "ValueCurrent").AsInt;
+			entry.sprite.color = new Color(1f, 1f, 1f, 1f);
+		}
 	}
 	
 	public void updateQuest(string questName, int value)

@@ -70,6 +70,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HudListsTheLevelsActiveQuestsWithTheirValue()
+		{
+			using (GameRun game = new GameRun())
+			{
+				game.InLevel(0);
+				QuestLog.SetQuestState("Tutorial: Genetics", QuestState.Success);
+				QuestLog.SetQuestState("Tutorial: Skills", QuestState.Active);
+				game.Do("call GAME updateQuest \"Tutorial: Skills\" 2", "frames 1");
+				Transform hud = game.Find("Panel - GUI").transform;
+				UILabel[] titles = hud.GetComponentsInChildren<UILabel>().Where(l => l.name == "Quest_label").ToArray();
+				Assert.Equal(new[] { "Tutorial: Genetics", "Tutorial: Skills" }, titles.Select(l => l.text));
+				Assert.Equal(Color.gray, titles[0].color);
+				Assert.Equal("2", titles[1].transform.parent.Find("Quest_progress").GetComponent<UILabel>().text);
+			}
+		}
+
+		[Fact]
 		public void QuestTerminalRequiresLevelAndConditionQuestState()
 		{
 			using (GameRun game = new GameRun())
