@@ -1,6 +1,6 @@
 // Stand-in for UnitySerializer (Whydoidoit's save/load plug-in): JSON (de)serialization of the fields
 // Unity would serialize, handed on to Newtonsoft.Json, and LevelSerializer's save and load of the
-// identified scene objects' names, active flags and transforms.
+// identified scene objects' names, active flags, transforms and components.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -101,6 +101,14 @@ public static class LevelSerializer
 		public Vector3 LocalPosition;
 		public Quaternion LocalRotation;
 		public Vector3 LocalScale;
+		public List<StoredComponent> Components = new List<StoredComponent>();
+	}
+
+	/// <summary>A component's type and, for a script, its saved fields as JSON.</summary>
+	public class StoredComponent
+	{
+		public string Type;
+		public string Data;
 	}
 
 	public class StoredLevel
@@ -128,8 +136,9 @@ public static class LevelSerializer
 		}
 	}
 
-	/// <summary>Records Id, name, active flag, parent's Id and local pose of every active scene object with
-	/// a UniqueIdentifier; id is kept in the data as the saved root's Id.</summary>
+	/// <summary>Records Id, name, active flag, parent's Id, local pose and components (with the saved fields
+	/// of its scripts) of every active scene object with a UniqueIdentifier; id is kept in the data as the
+	/// saved root's Id.</summary>
 	public static byte[] SerializeLevel(bool urgent, string id)
 	{
 		StoredLevel level = new StoredLevel { RootId = id };
@@ -151,13 +160,42 @@ public static class LevelSerializer
 				LocalPosition = t.localPosition,
 				LocalRotation = t.localRotation,
 				LocalScale = t.localScale,
+				Components = StoreComponents(go),
 			});
 		}
 		return Encoding.UTF8.GetBytes(Serialization.UnitySerializer.JSONSerialize(level));
 	}
 
-	/// <summary>Puts the saved names, parents, poses and active flags back on the objects with those Ids.
-	/// Objects are neither created nor deleted; showLoadingGUI is ignored.</summary>
+	static List<StoredComponent> StoreComponents(GameObject go)
+	{
+		List<StoredComponent> stored = new List<StoredComponent>();
+		foreach (Component c in go.GetComponents<Component>())
+			if (!(c is Transform))
+				stored.Add(new StoredComponent { Type = c.GetType().AssemblyQualifiedName, Data = c is MonoBehaviour ? Serialization.UnitySerializer.JSONSerialize(c) : null });
+		return stored;
+	}
+
+	/// <summary>Gives each stored component its saved fields back, adding the ones the object lacks.</summary>
+	static void RestoreComponents(GameObject go, List<StoredComponent> stored)
+	{
+		if (stored == null) return;
+		Dictionary<Type, int> seen = new Dictionary<Type, int>();
+		foreach (StoredComponent s in stored)
+		{
+			Type type = s.Type != null ? Type.GetType(s.Type) : null;
+			if (type == null) continue;
+			int n;
+			seen.TryGetValue(type, out n);
+			seen[type] = n + 1;
+			Component[] present = go.GetComponents(type);
+			Component c = n < present.Length ? present[n] : go.AddComponent(type);
+			if (s.Data != null) Serialization.UnitySerializer.JSONDeserializeInto(s.Data, c);
+		}
+	}
+
+	/// <summary>Puts the saved names, parents, poses, active flags and components back on the objects with
+	/// those Ids; a saved object that is gone is made again (its scripts wake now and start in the next
+	/// frame, while IsDeserializing is still true). No object is deleted; showLoadingGUI is ignored.</summary>
 	public static void LoadNow(byte[] data, bool dontDeleteExistingItems, bool showLoadingGUI)
 	{
 		if (data == null || data.Length == 0)
@@ -176,7 +214,16 @@ public static class LevelSerializer
 			foreach (StoredObject s in level.Objects)
 			{
 				UniqueIdentifier uid;
-				if (s != null && s.Id != null && byId.TryGetValue(s.Id, out uid)) found.Add(new KeyValuePair<StoredObject, GameObject>(s, uid.gameObject));
+				if (s == null || s.Id == null) continue;
+				if (!byId.TryGetValue(s.Id, out uid))
+				{
+					GameObject made = new GameObject(s.Name ?? "New Game Object");
+					RestoreComponents(made, s.Components);
+					uid = made.GetComponent<UniqueIdentifier>();
+					if (uid == null) continue;
+					byId[s.Id] = uid;
+				}
+				found.Add(new KeyValuePair<StoredObject, GameObject>(s, uid.gameObject));
 			}
 			foreach (KeyValuePair<StoredObject, GameObject> e in found)
 			{
@@ -192,6 +239,7 @@ public static class LevelSerializer
 				t.localRotation = e.Key.LocalRotation;
 				t.localScale = e.Key.LocalScale;
 				if (e.Key.Name != null) e.Value.name = e.Key.Name;
+				RestoreComponents(e.Value, e.Key.Components);
 			}
 			foreach (KeyValuePair<StoredObject, GameObject> e in found) e.Value.SetActive(e.Key.Active);
 		}
