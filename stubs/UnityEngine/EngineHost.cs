@@ -294,7 +294,10 @@ namespace UnityEngine
 			{
 				bool active = go.activeInHierarchy;
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-				foreach (Component c in go.components.ToArray()) DestroyComponent(c, active);
+				// As in Unity, every script gets OnDisable/OnDestroy while its siblings are still there.
+				Component[] parts = go.components.ToArray();
+				foreach (Component c in parts) Dying(c, active);
+				foreach (Component c in parts) { c.destroyed = true; Physics.Forget(c); }
 				go.destroyed = true;
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				scene.Remove(go);
@@ -307,6 +310,12 @@ namespace UnityEngine
 		}
 		static void DestroyComponent(Component c, bool active)
 		{
+			Dying(c, active);
+			c.destroyed = true;
+			Physics.Forget(c);
+		}
+		static void Dying(Component c, bool active)
+		{
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && mb.awoken && !mb.destroyed)
 			{
@@ -314,8 +323,6 @@ namespace UnityEngine
 				if (active && mb.enabled) CallMessage(mb, "OnDisable");
 				CallMessage(mb, "OnDestroy");
 			}
-			c.destroyed = true;
-			Physics.Forget(c);
 		}
 
 		// ---------------------------------------------------------------- scenes

@@ -59,6 +59,15 @@ namespace UnityPlayer
 			b.AddComponent<BoxCollider>();
 			return b;
 		}
+		/// <summary>The button's NGUI click wiring: OnClick calls that method on the target.</summary>
+		static GameObject Wire(GameObject button, GameObject target, string method, int param = 0)
+		{
+			UI_IntParamButton p = button.AddComponent<UI_IntParamButton>();
+			p.target = target;
+			p.functionName = method;
+			p.param = param;
+			return button;
+		}
 		static GameObject Mesh(string name, Transform parent)
 		{
 			GameObject go = Obj(name, parent);
@@ -185,6 +194,7 @@ namespace UnityPlayer
 		static void GameMenu()
 		{
 			Transform menu = Obj("GameMenu").transform;
+			GameObject game = GameObject.Find("GAME");
 			UIPanel main = Panel("Panel - Main", menu);
 			Button("Button - World_n", main.transform);
 			Button("Button - Options_n", main.transform);
@@ -216,12 +226,14 @@ namespace UnityPlayer
 
 			UIPanel confirmLevel = Panel("Panel - confirmLevel", menu);
 			Label("Label_confirmLevel", confirmLevel.transform);
-			Button("Button - LoadLevelYes_n", confirmLevel.transform);
+			Wire(Button("Button - LoadLevelYes_n", confirmLevel.transform), game, "confirmLevel");
 			UIPanel confirmChange = Panel("Panel - confirmChangeLevel", menu);
 			Label("Label_confirmChangeLevel", confirmChange.transform);
-			Button("Button - ConfirmYes_n", confirmChange.transform);
+			Wire(Button("Button - ConfirmYes_n", confirmChange.transform), game, "confirmChangeLevel", 1);
 			UIPanel passed = Panel("Panel - PassedLevel", menu);
-			Button("PassedLevelOKButton", passed.transform).AddComponent<UI_tutorialFinishedOKButton>();
+			GameObject ok = Button("PassedLevelOKButton", passed.transform);
+			ok.AddComponent<UI_tutorialFinishedOKButton>();
+			Wire(ok, ok, "okey");
 
 			UIPanel options = Panel("Panel - Options", menu);
 			Sprite("HOVER", Button("Button - ApplyOptions", options.transform).transform);
@@ -298,9 +310,10 @@ namespace UnityPlayer
 			gallery.alpha = 1;
 			Label("setName", gallery.transform);
 			Label("setDate", gallery.transform);
-			Button("Button - next", gallery.transform);
-			Button("Button - previous", gallery.transform);
-			Button("Button - viewMode_n", gallery.transform);
+			GameObject game = GameObject.Find("GAME");
+			Wire(Button("Button - next", gallery.transform), game, "nextSet");
+			Wire(Button("Button - previous", gallery.transform), game, "previousSet");
+			Wire(Button("Button - viewMode_n", gallery.transform), game, "enterViewMode");
 			Panel("Panel - Back", ui, false).alpha = 1;
 			Transform pivot = Obj("GalleryPivot").transform;
 			GameObject cam = Obj("Gallery Camera");
