@@ -21,25 +21,7 @@ namespace PixelCrushers.DialogueSystem
 
 			public Result(object value) { this.value = value; }
 
-			public object Value { get { return value; } }
-			public bool HasReturnValue { get { return value != null; } }
-
-			public float AsFloat { get { return (float)AsDouble(); } }
 			public int AsInt { get { return (int)AsDouble(); } }
-
-			public bool AsBool
-			{
-				get
-				{
-					if (value is bool) return (bool)value;
-					if (value is string)
-					{
-						bool b;
-						return bool.TryParse((string)value, out b) && b;
-					}
-					return AsDouble() != 0;
-				}
-			}
 
 			public string AsString
 			{
@@ -144,8 +126,6 @@ namespace PixelCrushers.DialogueSystem
 			DialogueLua.SetItemField(questName, StateField, StateToString(state));
 		}
 
-		public static bool IsQuestActive(string questName) { return GetQuestState(questName) == QuestState.Active; }
-
 		/// <summary>The names of all items that have a State field, in the order they were added.</summary>
 		public static string[] GetAllQuests()
 		{
@@ -214,8 +194,6 @@ namespace PixelCrushers.DialogueSystem
 			CurrentConversation = string.Empty;
 			Broadcast("OnConversationEnd");
 		}
-
-		public static void ShowAlert(string message) { ShowAlert(message, 5f); }
 
 		public static void ShowAlert(string message, float duration)
 		{

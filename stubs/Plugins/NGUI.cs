@@ -63,10 +63,6 @@ public class UIInput : MonoBehaviour
 /// <summary>Where the controller selection goes from this object.</summary>
 public class UIKeyNavigation : MonoBehaviour
 {
-	public GameObject onUp;
-	public GameObject onDown;
-	public GameObject onLeft;
-	public GameObject onRight;
 	public GameObject onClick;
 }
 
@@ -81,8 +77,6 @@ public class UICamera : MonoBehaviour
 
 	public bool useController = true;
 	public bool useMouse = true;
-	public bool useTouch = true;
-	public bool useKeyboard = true;
 
 	/// <summary>The first enabled UICamera on an active object in the scene, or null.</summary>
 	public static UICamera eventHandler

@@ -40,7 +40,6 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
-		public static bool HasScene(string name) { return sceneBuilders.ContainsKey(name); }
 		/// <summary>A builder for one resource path, or for every path under a folder when the key ends in '/'.</summary>
 		public static void RegisterResource(string pathOrFolder, Func<string, Type, Object> builder)
 		{
@@ -105,7 +104,7 @@ namespace UnityEngine
 				}
 				else if (mb.awoken)
 				{
-					StopCoroutines(mb, null, null);
+					StopCoroutines(mb, null);
 					if (mb.enabled) CallMessage(mb, "OnDisable");
 				}
 			}
@@ -199,15 +198,6 @@ namespace UnityEngine
 					received |= value == null ? CallMessage(c, method) : CallMessage(c, method, value);
 			return received;
 		}
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name);
-				if (t != null) return t;
-			}
-			return null;
-		}
 
 		// ---------------------------------------------------------------- coroutines
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
@@ -223,10 +213,10 @@ namespace UnityEngine
 			Step(co);
 			return co;
 		}
-		internal static void StopCoroutines(MonoBehaviour owner, string name, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour owner, string name)
 		{
 			foreach (Coroutine co in coroutines.ToArray())
-				if (co.owner == (object)owner && (name == null || co.methodName == name) && (routine == null || co.routine == routine))
+				if (co.owner == (object)owner && (name == null || co.methodName == name))
 				{
 					co.done = true;
 					coroutines.Remove(co);
@@ -266,11 +256,6 @@ namespace UnityEngine
 				if (co.owner.destroyed || co.owner.gameObject.destroyed) { coroutines.Remove(co); co.done = true; continue; }
 				if (Ready(co, endOfFrame)) Step(co);
 			}
-		}
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			CallMessage(mb, method);
 		}
 
 		// ---------------------------------------------------------------- destroy
@@ -317,7 +302,7 @@ namespace UnityEngine
 			if (mb == null || !mb.awoken || mb.destroyed) return;
 			if (message == "OnDisable")
 			{
-				StopCoroutines(mb, null, null);
+				StopCoroutines(mb, null);
 				if (!active || !mb.enabled) return;
 			}
 			CallMessage(mb, message);

@@ -33,15 +33,8 @@ namespace UnityEngine
 			get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
 			set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
 		}
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public Vector3 worldCenterOfMass { get { return transform.position; } }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-		public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
 		public void AddForce(Vector3 f, ForceMode mode)
 		{
 			if (isKinematic || sleeping) return;
@@ -53,11 +46,8 @@ namespace UnityEngine
 				case ForceMode.VelocityChange: deltaV += f; break;
 			}
 		}
-		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f), ForceMode.Force); }
-		public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
 
 		// Torque uses a unit inertia per unit mass: plain, enough to make a body spin.
-		public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
 		public void AddTorque(Vector3 t, ForceMode mode)
 		{
 			if (isKinematic || sleeping) return;
@@ -69,9 +59,6 @@ namespace UnityEngine
 				case ForceMode.VelocityChange: deltaW += t; break;
 			}
 		}
-		public void AddRelativeTorque(Vector3 t) { AddTorque(transform.TransformDirection(t), ForceMode.Force); }
-		public void AddRelativeTorque(Vector3 t, ForceMode mode) { AddTorque(transform.TransformDirection(t), mode); }
-		public void AddForceAtPosition(Vector3 f, Vector3 position) { AddForceAtPosition(f, position, ForceMode.Force); }
 		public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode)
 		{
 			AddForce(f, mode);
@@ -128,17 +115,6 @@ namespace UnityEngine
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		internal virtual bool Solid { get { return false; } }
 		internal bool Live { get { return !destroyed && enabled && go != null && !go.destroyed && !go.isAsset && go.activeInHierarchy; } }
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = new RaycastHit();
-			return Solid && Live && Physics.RayTest(this, ray.origin, ray.direction.normalized, distance, out hitInfo);
-		}
-		public Vector3 ClosestPointOnBounds(Vector3 p)
-		{
-			Bounds b = bounds;
-			return Vector3.Max(b.min, Vector3.Min(b.max, p));
-		}
 	}
 
 	public class SphereCollider : Collider
@@ -173,11 +149,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-	}
+	public class MeshCollider : Collider { }
 
 	public struct RaycastHit
 	{
@@ -185,8 +157,6 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
@@ -204,7 +174,6 @@ namespace UnityEngine
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts = new ContactPoint[0];
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
@@ -545,27 +514,9 @@ namespace UnityEngine
 			return hits.Count > 0;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return RayFirst(origin, direction, Mathf.Infinity, DefaultRaycastLayers, out h); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return RayFirst(origin, direction, distance, DefaultRaycastLayers, out h); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return RayFirst(origin, direction, distance, layerMask, out h); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return RayFirst(origin, direction, Mathf.Infinity, DefaultRaycastLayers, out hitInfo); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return RayFirst(origin, direction, distance, DefaultRaycastLayers, out hitInfo); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return RayFirst(origin, direction, distance, layerMask, out hitInfo); }
-		public static bool Raycast(Ray ray) { RaycastHit h; return RayFirst(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers, out h); }
-		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return RayFirst(ray.origin, ray.direction, distance, DefaultRaycastLayers, out h); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return RayFirst(ray.origin, ray.direction, distance, layerMask, out h); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return RayFirst(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers, out hitInfo); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return RayFirst(ray.origin, ray.direction, distance, DefaultRaycastLayers, out hitInfo); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return RayFirst(ray.origin, ray.direction, distance, layerMask, out hitInfo); }
 
-		public static RaycastHit[] RaycastAll(Ray ray) { return RayAll(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers).ToArray(); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RayAll(ray.origin, ray.direction, distance, DefaultRaycastLayers).ToArray(); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return RayAll(ray.origin, ray.direction, distance, layerMask).ToArray(); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RayAll(origin, direction, distance, DefaultRaycastLayers).ToArray(); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RayAll(origin, direction, distance, layerMask).ToArray(); }
-
-		public static bool Linecast(Vector3 start, Vector3 end) { RaycastHit h; return Linecast(start, end, out h, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { RaycastHit h; return Linecast(start, end, out h, layerMask); }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
 		{
@@ -587,7 +538,5 @@ namespace UnityEngine
 			}
 			return found.OrderBy(p => p.Value).Select(p => p.Key).ToArray();
 		}
-		public static bool CheckSphere(Vector3 position, float radius) { return OverlapSphere(position, radius).Length > 0; }
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return OverlapSphere(position, radius, layerMask).Length > 0; }
 	}
 }

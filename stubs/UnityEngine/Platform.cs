@@ -4,22 +4,10 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public enum UserState { Online = 0, OnlineAndAway = 1, OnlineAndBusy = 2, Offline = 3, Playing = 4 }
-
-	public interface IUserProfile
-	{
-		string userName { get; }
-		string id { get; }
-		bool isFriend { get; }
-		UserState state { get; }
-		Texture2D image { get; }
-	}
-
-	public interface ILocalUser : IUserProfile
+	public interface ILocalUser
 	{
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
-		bool underage { get; }
 	}
 
 	public interface ISocialPlatform
@@ -36,13 +24,7 @@ namespace UnityEngine.SocialPlatforms
 		class LocalUser : ILocalUser
 		{
 			bool signedIn;
-			public string userName { get { return "LocalUser"; } }
-			public string id { get { return "0"; } }
-			public bool isFriend { get { return false; } }
-			public UserState state { get { return signedIn ? UserState.Online : UserState.Offline; } }
-			public Texture2D image { get { return null; } }
 			public bool authenticated { get { return signedIn; } }
-			public bool underage { get { return false; } }
 			public void Authenticate(Action<bool> callback)
 			{
 				signedIn = true;

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static int frameCount { get { return EngineHost.Frame; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : FrameTime * timeScale; } }
-		public static float unscaledDeltaTime { get { return FrameTime; } }
 
 		internal static void Reset()
 		{
@@ -113,20 +112,15 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return mouseNow[button] && !mouseBefore[button]; }
 		public static bool GetMouseButtonUp(int button) { return !mouseNow[button] && mouseBefore[button]; }
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
 		public static int touchCount { get { return touchList.Length; } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
 		public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
-		public static bool anyKey { get { return keysNow.Count > 0 || mouseNow[0] || mouseNow[1] || mouseNow[2]; } }
 	}
 
 	public static class Application
 	{
 		public static string loadedLevelName { get; internal set; }
-		public static int loadedLevel { get { return 0; } }
 		public static bool isLoadingLevel { get; internal set; }
-		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string persistentDataPath
 		{
@@ -156,14 +150,12 @@ namespace UnityEngine
 		public static int width = 1280;
 		public static int height = 720;
 		public static bool fullScreen;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public static class Resources
 	{
 		public static Object Load(string path) { return EngineHost.LoadResource(path, null); }
 		public static Object Load(string path, Type systemTypeInstance) { return EngineHost.LoadResource(path, systemTypeInstance); }
-		public static T Load<T>(string path) where T : Object { return (T)EngineHost.LoadResource(path, typeof(T)); }
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object
 		{
 			List<T> r = new List<T>();
@@ -200,11 +192,7 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Dictionary<string, string> d = Read(); d[key] = value; Write(d); }
 		public static string GetString(string key) { return GetString(key, string.Empty); }
 		public static string GetString(string key, string defaultValue) { string v; return Read().TryGetValue(key, out v) ? v : defaultValue; }
-		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-		public static int GetInt(string key) { int v; return int.TryParse(GetString(key), out v) ? v : 0; }
 		public static bool HasKey(string key) { return Read().ContainsKey(key); }
-		public static void DeleteKey(string key) { Dictionary<string, string> d = Read(); d.Remove(key); Write(d); }
-		public static void Save() { }
 	}
 
 	public static class Debug
@@ -214,7 +202,5 @@ namespace UnityEngine
 		public static void LogError(object message) { EngineHost.Log("Error: " + message); }
 		public static void LogException(Exception exception) { EngineHost.Log("Exception: " + exception); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 	}
 }
