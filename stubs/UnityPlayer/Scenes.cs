@@ -85,10 +85,10 @@ namespace UnityPlayer
 			game.AddComponent<soundPlayer>().defaultSettings = GameData.Get<audioSettings>("audioSettings");
 			game.AddComponent<screenFader>();
 			game.AddComponent<SparkleCommunityManager>();
-			game.AddComponent<SparkleQuestManager>();
 			game.AddComponent<SparkleMobileInput>();
-			game.AddComponent<SZero_galleryManager>().playerPrefab = (GameObject)Resources.Load("Prefabs/PLAYER", typeof(GameObject));
 
+			Add<SparkleQuestManager>("SparkleQuestManager", game.transform);
+			Add<SZero_galleryManager>("SZero_galleryManager", game.transform).playerPrefab = (GameObject)Resources.Load("Prefabs/PLAYER", typeof(GameObject));
 			InputManager input = Add<InputManager>("InputManager", game.transform);
 			input._inputs = GameData.Get<List<inputDefinition>>("inputs");
 			input._presets = GameData.Get<List<inputPreset>>("presets");
@@ -313,10 +313,10 @@ namespace UnityPlayer
 			gallery.alpha = 1;
 			Label("setName", gallery.transform);
 			Label("setDate", gallery.transform);
-			GameObject game = GameObject.Find("GAME");
-			Wire(Button("Button - next", gallery.transform), game, "nextSet");
-			Wire(Button("Button - previous", gallery.transform), game, "previousSet");
-			Wire(Button("Button - viewMode_n", gallery.transform), game, "enterViewMode");
+			GameObject manager = GameObject.Find("SZero_galleryManager");
+			Wire(Button("Button - next", gallery.transform), manager, "nextSet");
+			Wire(Button("Button - previous", gallery.transform), manager, "previousSet");
+			Wire(Button("Button - viewMode_n", gallery.transform), manager, "enterViewMode");
 			Panel("Panel - Back", ui, false).alpha = 1;
 			Transform pivot = Obj("GalleryPivot").transform;
 			GameObject cam = Obj("Gallery Camera");

@@ -62,7 +62,7 @@ namespace Game.Tests
 				Assert.Equal(QuestState.Active, QuestLog.GetQuestState("First Meal"));
 				Assert.True(game.Logged("Alert: Mission: First Meal"));
 
-				game.Do("call GAME showMenuQuestLog");
+				game.Do("call SparkleQuestManager showMenuQuestLog");
 				Transform entry = game.Find("QuestLog_scrollView").transform.Find("Window_questLog(Clone)");
 				Assert.Equal("Level 1 : First Meal", entry.Find("Quest_label").GetComponent<UILabel>().text);
 				Assert.Equal("Absorb ten elements.", entry.Find("Quest_state").GetComponent<UILabel>().text);
@@ -77,7 +77,7 @@ namespace Game.Tests
 				game.InLevel(0);
 				QuestLog.SetQuestState("Tutorial: Genetics", QuestState.Success);
 				QuestLog.SetQuestState("Tutorial: Skills", QuestState.Active);
-				game.Do("call GAME updateQuest \"Tutorial: Skills\" 2", "frames 1");
+				game.Do("call SparkleQuestManager updateQuest \"Tutorial: Skills\" 2", "frames 1");
 				Transform hud = game.Find("Panel - GUI").transform;
 				UILabel[] titles = hud.GetComponentsInChildren<UILabel>().Where(l => l.name == "Quest_label").ToArray();
 				Assert.Equal(new[] { "Tutorial: Genetics", "Tutorial: Skills" }, titles.Select(l => l.text));
