@@ -50,6 +50,8 @@ namespace Game.Tests
 			Assert.Equal(1, game.Player.currentLayer);
 			Assert.Equal(25f, game.Find("worldPlane").transform.position.y, 2);
 			Assert.Equal(sparkleControllerType.Player, game.Player.controllType);   // arrived at the new layer
+			game.Do("key W 30");
+			Assert.InRange(look.position.z - head.position.z, 0.5f, 1.5f);   // W steers ahead along +z
 		}
 
 		[Fact]
