@@ -102,11 +102,7 @@ namespace UnityEngine
 					if (!mb.awoken) Awaken(mb);
 					else if (mb.enabled) CallMessage(mb, "OnEnable");
 				}
-				else if (mb.awoken)
-				{
-					StopCoroutines(mb, null);
-					if (mb.enabled) CallMessage(mb, "OnDisable");
-				}
+				else EndingMessage(mb, true, "OnDisable");
 			}
 		}
 		internal static void EnabledChanged(Behaviour b)
@@ -282,8 +278,8 @@ namespace UnityEngine
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				// As in Unity, every component still finds its siblings in its OnDisable and OnDestroy.
 				Component[] components = go.components.ToArray();
-				foreach (Component c in components) DestroyMessage(c, active, "OnDisable");
-				foreach (Component c in components) DestroyMessage(c, active, "OnDestroy");
+				foreach (Component c in components) EndingMessage(c, active, "OnDisable");
+				foreach (Component c in components) EndingMessage(c, active, "OnDestroy");
 				foreach (Component c in components) Forget(c);
 				go.destroyed = true;
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
@@ -295,8 +291,8 @@ namespace UnityEngine
 			if (comp != null) { DestroyComponent(comp, comp.gameObject.activeInHierarchy); comp.gameObject.components.Remove(comp); return; }
 			obj.destroyed = true;
 		}
-		/// <summary>OnDisable (its coroutines stopped first) or OnDestroy to a live behaviour being destroyed.</summary>
-		static void DestroyMessage(Component c, bool active, string message)
+		/// <summary>OnDisable (its coroutines stopped first) or OnDestroy to an awoken behaviour being deactivated or destroyed.</summary>
+		static void EndingMessage(Component c, bool active, string message)
 		{
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null || !mb.awoken || mb.destroyed) return;
@@ -309,8 +305,8 @@ namespace UnityEngine
 		}
 		static void DestroyComponent(Component c, bool active)
 		{
-			DestroyMessage(c, active, "OnDisable");
-			DestroyMessage(c, active, "OnDestroy");
+			EndingMessage(c, active, "OnDisable");
+			EndingMessage(c, active, "OnDestroy");
 			Forget(c);
 		}
 		static void Forget(Component c)

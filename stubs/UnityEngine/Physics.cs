@@ -35,34 +35,20 @@ namespace UnityEngine
 		}
 
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode)
-		{
-			if (isKinematic || sleeping) return;
-			switch (mode)
-			{
-				case ForceMode.Force: force += f / Mass; break;
-				case ForceMode.Acceleration: force += f; break;
-				case ForceMode.Impulse: deltaV += f / Mass; break;
-				case ForceMode.VelocityChange: deltaV += f; break;
-			}
-		}
-
+		public void AddForce(Vector3 f, ForceMode mode) { Accumulate(f, mode, ref force, ref deltaV); }
 		// Torque uses a unit inertia per unit mass: plain, enough to make a body spin.
-		public void AddTorque(Vector3 t, ForceMode mode)
-		{
-			if (isKinematic || sleeping) return;
-			switch (mode)
-			{
-				case ForceMode.Force: torque += t / Mass; break;
-				case ForceMode.Acceleration: torque += t; break;
-				case ForceMode.Impulse: deltaW += t / Mass; break;
-				case ForceMode.VelocityChange: deltaW += t; break;
-			}
-		}
 		public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode)
 		{
 			AddForce(f, mode);
-			AddTorque(Vector3.Cross(position - transform.position, f), mode);
+			Accumulate(Vector3.Cross(position - transform.position, f), mode, ref torque, ref deltaW);
+		}
+		/// <summary>Force and Acceleration act over the next step, Impulse and VelocityChange at once; Force and Impulse per unit mass.</summary>
+		void Accumulate(Vector3 v, ForceMode mode, ref Vector3 continuous, ref Vector3 instant)
+		{
+			if (isKinematic || sleeping) return;
+			if (mode == ForceMode.Force || mode == ForceMode.Impulse) v /= Mass;
+			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) continuous += v;
+			else instant += v;
 		}
 
 		public void Sleep() { sleeping = true; force = torque = deltaV = deltaW = Vector3.zero; }
