@@ -36,9 +36,9 @@ public class AndroidPlatform : MonoBehaviour, IPlatform
 	
 	public void Initialize()
 	{
-		// Entry i maps AchievementID i to AchievementIdsString[i]. Only the first 10 ids are used,
-		// so ProgressAchievement ignores an AchievementID of 10 or more.
-		const int kNumAchievements = 10;
+		// Entry i maps AchievementID i to AchievementIdsString[i], one entry per id string, so
+		// ProgressAchievement ignores an AchievementID with no string.
+		int kNumAchievements = AchievementIdsString.Length;
         achievements = new Achievement_t[kNumAchievements];
         for (int i = 0; i < kNumAchievements; ++i)
         {
@@ -115,8 +115,8 @@ public class AndroidPlatform : MonoBehaviour, IPlatform
 
 	public void UnlockAchievement(AchievementID achievement, float complete = 1.0f)
 	{
-	    // complete is ignored. An unlock always reports 100.
-	    ProgressAchievement(achievement, (uint)100, 100);
+	    // complete runs from 0 to 1 and is reported as a percentage.
+	    ProgressAchievement(achievement, (uint)Mathf.RoundToInt(complete * 100), 100);
 	}
 
     public void ProgressAchievement(AchievementID achievement, uint currProgress, uint maxProgress)

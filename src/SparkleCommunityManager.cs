@@ -55,7 +55,7 @@ public class SparkleCommunityManager : MonoBehaviour {
 		}
 		
 		//update platform specific achivement progress
-		Platform.Current.UnlockAchievement((AchievementID)ID, p);
+		Platform.Current.UnlockAchievement((AchievementID)ID, SparkleGameManager.instance.currentGameBlock.currentBlockAchivements[ID].progress);
 		
 	}
 	

@@ -90,9 +90,9 @@ public class SparklePlayer : MonoBehaviour
 		{
 			player = SparkleGameManager.instance.currentGameBlock.player;
 			// With a loaded game, level and stats come from the saved block, so one tail segment
-			// is rebuilt per saved level.
+			// is rebuilt per saved level; the gallery's player shows only its record's segments.
 			SparkleGame.sMath.calculateCurrentPlayerStats();
-			for(int i=0;i<player.level;i++)
+			for(int i=0;i<player.level && Application.loadedLevelName != "00_gallery";i++)
 			{
 				tail.addSegment(Resources.Load("ChainPawns/noChainPawn") as GameObject);
 			}
@@ -555,7 +555,7 @@ public class SparklePlayer : MonoBehaviour
 		{
 			GetComponent<elementSwallow>().enabled = true;
 		}
-		else if(player._type == sparkleType.Standard)
+		else if(player._type == sparkleType.Red)
 		{
 			GetComponent<speedBurst>().enabled = true;
 		}

@@ -24,8 +24,9 @@ public class SparkleSkill : MonoBehaviour {
 	void Update(){
 		if (!indicatorObject){
 			indicatorObject = GameObject.Find("skillIndicator");
-			// Throws if no object named skillIndicator exists; the particles are reparented so
+			// Waits until an object named skillIndicator exists; the particles are reparented so
 			// they follow this skill.
+			if (!indicatorObject){ return; }
 			indicatorParticles = indicatorObject.GetComponentInChildren<ParticleSystem>();
 			if (indicatorParticles){
 				indicatorParticles.transform.parent = transform;		

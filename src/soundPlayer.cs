@@ -288,7 +288,7 @@ public class soundPlayer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the first channel holding the clip is faded; other channels with the same clip keep
+	/// Only the first channel playing the clip is faded; other channels with the same clip keep
 	/// playing.
 	/// </summary>
 	public void stopSoundSmoothly(AudioClip clip){
@@ -297,7 +297,7 @@ public class soundPlayer : MonoBehaviour {
 		
 		// We go through our channel list and find a channel contaiing the clip that wants to be stoped and then we stop it.
 		foreach(AudioSource chn in channels){
-			if(chn.clip == clip){
+			if(chn.clip == clip && chn.isPlaying){
 				channel = chn;
 				break;
 			}

@@ -8,8 +8,7 @@ namespace SparkleGame
 		NonPlayer,
 		Red,
 		Green,
-		Blue,
-		Standard
+		Blue
 	}
 
 	public enum sparkleControllerType

@@ -159,9 +159,11 @@ namespace Game.Tests
 			game.Do("call GeneMixer downRed", "call GeneMixer upRed", "call GeneMixer upRed", "call GeneMixer upRed");
 			Assert.Equal(3, Playing("errorSFX"));   // no red left to select: down with none, third up
 			Assert.Empty(p.genotype);
-			game.Do("call GeneMixer upBlue", "call GeneMixer createGene");   // 2 red + 1 blue: Red, which has no skill
+			game.Do("call GeneMixer upBlue", "call GeneMixer createGene");   // 2 red + 1 blue: Red, with the speed burst
 			Assert.Equal(sparkleType.Red, p._type);
-			Assert.DoesNotContain(game.Player.GetComponents<SparkleSkill>(), k => k.enabled);
+			Assert.Equal(new[] { "speedBurst" }, game.Player.GetComponents<SparkleSkill>().Where(k => k.enabled).Select(k => k.GetType().Name));
+			game.Do("wait 3.2", "mouse 0", "mouse 0", "frames 10");
+			Assert.True(game.Player.rigidbody.velocity.magnitude > 10f);   // the burst pushes the player ahead
 			p.level = 9;   // needs 4 points: half the level, at least 3
 			p.redExperience = 1;
 			p.greenExperience = 4;
