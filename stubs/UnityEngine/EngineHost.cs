@@ -371,9 +371,9 @@ namespace UnityEngine
 		// ---------------------------------------------------------------- resources
 		internal static Object LoadResource(string path, Type type)
 		{
-			string key = path + "|" + (type == null ? "" : type.FullName);
+			// One asset per path, whatever type it is asked as.
 			Object cached;
-			if (resourceCache.TryGetValue(key, out cached) && cached) return cached;
+			if (resourceCache.TryGetValue(path, out cached) && cached) return type == null || type.IsInstanceOfType(cached) ? cached : null;
 			Object made = null;
 			foreach (KeyValuePair<string, Func<string, Type, Object>> b in resourceBuilders)
 				if (b.Key == path || (b.Key.EndsWith("/") && path.StartsWith(b.Key)))
@@ -385,8 +385,8 @@ namespace UnityEngine
 					if (made != null) break;
 				}
 			if (made == null) made = Placeholder(path, type ?? typeof(GameObject));
-			if (made != null && type != null && !type.IsInstanceOfType(made)) made = null;
-			resourceCache[key] = made;
+			if (made != null && type != null && !type.IsInstanceOfType(made)) return null;
+			resourceCache[path] = made;
 			return made;
 		}
 		static Object Placeholder(string path, Type type)

@@ -246,6 +246,9 @@ namespace UnityEngine
 						if ((a.rb != null && !a.rb.detectCollisions) || (b.rb != null && !b.rb.detectCollisions)) continue;
 					}
 					if (a.c.GetInstanceID() > b.c.GetInstanceID()) { Shape t = a; a = b; b = t; }
+					// Measured where the pushes before this contact left the bodies.
+					a = MakeShape(a.c);
+					b = MakeShape(b.c);
 					Contact ct;
 					if (!Overlap(a, b, trigger ? 0f : ContactOffset, out ct)) continue;
 					ct.key = new PairKey { a = a.c, b = b.c, trigger = trigger };

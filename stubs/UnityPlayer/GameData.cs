@@ -30,6 +30,9 @@ namespace UnityPlayer
 			return value;
 		}
 
+		/// <summary>A value typed as JSON in a command: its strings go through the command's plain parsing.</summary>
+		public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, Settings); }
+
 		static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
 		{
 			ContractResolver = new FieldsResolver(),
@@ -57,10 +60,10 @@ namespace UnityPlayer
 
 		class AssetConverter : JsonConverter
 		{
-			public override bool CanConvert(Type t) { return typeof(UnityEngine.Object).IsAssignableFrom(t); }
+			public override bool CanConvert(Type t) { return typeof(UnityEngine.Object).IsAssignableFrom(t) || t == typeof(Vector3) || t == typeof(Vector2) || t == typeof(Color); }
 			public override object ReadJson(JsonReader reader, Type t, object existing, JsonSerializer serializer)
 			{
-				return reader.TokenType == JsonToken.String ? Resources.Load((string)reader.Value, t) : null;
+				return reader.TokenType == JsonToken.String ? Session.Parse(t, (string)reader.Value) : JToken.Load(reader).ToObject(t);
 			}
 			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { writer.WriteNull(); }
 		}

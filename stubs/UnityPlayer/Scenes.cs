@@ -15,7 +15,7 @@ namespace UnityPlayer
 		{
 			EngineHost.RegisterScene("01_gameInit", GameInit);
 			EngineHost.RegisterScene("02_slotMenu", SlotMenu);
-			EngineHost.RegisterScene("03_playerInit", () => { BuildPlayer(); MainCamera(); });
+			EngineHost.RegisterScene("03_playerInit", () => { FollowPlayer(BuildPlayer()); MainCamera(); });
 			EngineHost.RegisterScene("04_gameMenu", GameMenu);
 			EngineHost.RegisterScene("00_gallery", Gallery);
 			EngineHost.RegisterScene("00_gameReset", () => Obj("Reset").AddComponent<SparkleResetGame>());
@@ -57,6 +57,7 @@ namespace UnityPlayer
 			b.AddComponent<UISprite>();
 			b.AddComponent<UIButton>();
 			b.AddComponent<BoxCollider>();
+			b.transform.position = new Vector3(0, -10000, 0); // the interface stands apart from the level, as a UI root does
 			return b;
 		}
 		/// <summary>The button's NGUI click wiring: OnClick calls that method on the target.</summary>
@@ -79,6 +80,7 @@ namespace UnityPlayer
 		// ---------------------------------------------------------------- 01_gameInit
 		static void GameInit()
 		{
+			PersistentDataManager.ApplySaveData(null); // a fresh GAME's dialogue database starts from its initial state
 			GameObject game = Obj("GAME");
 			game.AddComponent<SparkleData>().data = GameData.Get<Database>("database");
 			game.AddComponent<SparkleSettingsManager>().defaultSettings = GameData.Get<gameSettings>("gameSettings");
@@ -171,6 +173,13 @@ namespace UnityPlayer
 			head.AddComponent<speedBurst>().owner = sparkle;
 			head.AddComponent<immuneToAll>().owner = sparkle;
 			return player;
+		}
+		/// <summary>The radar goes with the player: its arrows point from the player's head.</summary>
+		static void FollowPlayer(GameObject player)
+		{
+			Transform radar = GameObject.Find("GAME/Radar").transform;
+			radar.parent = player.transform.Find("Head");
+			radar.localPosition = Vector3.zero;
 		}
 		static void MainCamera()
 		{

@@ -216,7 +216,9 @@ namespace Game.Tests
 				game.NewSlot("Ana", "Blink");
 				GameObject oldGame = game.Find("GAME");
 				File.Delete(SavePath(game, 0));	// quitting to the slot menu saves it again
+				QuestLog.SetQuestState("First Meal", QuestState.Active);
 				game.Do("call GAME quitToSlotMenu 0", "wait 4");
+				Assert.Equal(QuestState.Unassigned, QuestLog.GetQuestState("First Meal"));   // a fresh dialogue database
 				Assert.True(oldGame == null && GameObject.Find("GAME") != null);
 				Assert.Equal("", SparkleGameManager.instance.currentGameBlock.slotName);
 				Assert.Null(GameObject.Find("PLAYER"));

@@ -81,16 +81,24 @@ namespace Game.Tests
 			using GameRun game = new GameRun();
 			game.InLevel(0);
 			int chains = game.Player.GetComponent<SparkleTail>().chains.Count;
+			game.Do("move GAME/PLAYER/Head 0 0 0", "frames 3");
+			Assert.True(game.Player.transform.position.magnitude < 0.1f);   // the menus stand apart from the level
+			game.Do("move GAME/PLAYER/Head 0 0 20", "frames 1");
+			Drop(game, "Far", 1);
 			GameObject red = Drop(game, "Red0", 1);
-			game.Do("frames 3");
+			game.Do("move Far 0 0 4", "move Red0 6 0 20", "frames 3");
 			Assert.Equal("redElement", red.tag);
 			Transform arrow = game.Find("RadarRed").transform;
 			Assert.Equal(Vector3.one, arrow.localScale);
-			Assert.True(Vector3.Dot(arrow.forward, (red.transform.position - arrow.position).normalized) > 0.99f);
-			game.Do("wait 1");
+			Assert.True(Vector3.Dot(arrow.forward, (red.transform.position - arrow.position).normalized) > 0.99f);   // the nearest to the player
+			game.Do("move Red0 0 0 20", "wait 1");
 			Assert.True(red == null);
 			Assert.Equal(1, game.Block.player.redExperience);
-			for (int i = 1; i < 3; i++) { Drop(game, "Red" + i, 1); game.Do("wait 1.2"); }
+			for (int i = 1; i < 5; i++) Drop(game, "Red" + i, 1);   // four on the head: their contacts don't fling it out of reach
+			game.Do("wait 1.2");
+			Assert.Equal(2, game.Block.player.redExperience);
+			Drop(game, "Red5", 1);
+			game.Do("wait 1.2");
 			Assert.Equal(1, game.Block.player.level);
 			Assert.Equal(chains + 1, game.Player.GetComponent<SparkleTail>().chains.Count);
 			Assert.True(game.Block.currentBlockAchivements[0].unlocked);
@@ -230,6 +238,7 @@ namespace Game.Tests
 			game.Block.player.lifeTimeRedAbsorption = 1499;   // the curve asks 1500 for level 50
 			Drop(game, "Last", 1);
 			game.Do("wait 1");
+			Assert.True(game.Logged("Social.ReportProgress YOUR_ACHIEVEMENT_ID_11 100"));   // level 50
 			Assert.Equal(51, game.Block.player.level);
 			Assert.True(game.Find("EndEntity").activeSelf);
 			Assert.True(game.Block.currentBlockAchivements[10].unlocked);

@@ -143,9 +143,15 @@ namespace Game.Tests
 			using (GameRun game = new GameRun())
 			{
 				game.InLevel(0);
-				Zone(true, Chain("enter", actionTrigger.OnTriggerEnter, SetSwitch(3, 7), SetSwitch(3, 1, switchKeyType.add), Wait(0.5f),
-					new actionKey { _group = actionKeyGroup.dialogueSystem, _dialogueGroupType = dialogueSystemKeyType.setQuestCurrentValue, textVariable = "First Meal", intVariable = 3 },
-					new actionKey { _group = actionKeyGroup.dialogueSystem, _dialogueGroupType = dialogueSystemKeyType.setQuestState, textVariable = "First Meal", questStateToSet = QuestState.Success }));
+				game.Do("new Marker", "new Zone", "add Zone SphereCollider", "set Zone SphereCollider.isTrigger true", "set Zone SphereCollider.radius 40",
+					"add Zone SparkleActionManager", "set Zone SparkleActionManager.actions [{'name':'enter','trigger':'OnTriggerEnter','keys':["
+					+ "{'_group':'switchOperations','_switchGroupType':'set','intVariable':3,'intVariable2':7},"
+					+ "{'_group':'switchOperations','_switchGroupType':'add','intVariable':3,'intVariable2':1},{'_group':'wait','floatVariable':0.5},"
+					+ "{'_group':'dialogueSystem','_dialogueGroupType':'setQuestCurrentValue','textVariable':'First Meal','intVariable':3},"
+					+ "{'_group':'dialogueSystem','_dialogueGroupType':'setQuestState','textVariable':'First Meal','questStateToSet':'Success'},"
+					+ "{'_group':'transform','objectToOperate':'@Marker','vector3Variable':'1,2,3'}]},"
+					+ "{'name':'gated','trigger':'OnTriggerEnter','switchCondition':true,'switchIDCondition':4,'switchIDValue':9,'keys':["
+					+ "{'_group':'switchOperations','intVariable':5,'intVariable2':1}]}]");
 				for (int i = 0; i < 5 && Switch(game, 3) == 0; i++) game.Do("frames 1");
 				Assert.Equal(7, Switch(game, 3));
 				game.Do("frames 1");
@@ -155,6 +161,9 @@ namespace Game.Tests
 				game.Do("wait 0.5");
 				Assert.Equal(3, DialogueLua.GetItemField("First Meal", "ValueCurrent").AsInt);
 				Assert.Equal(QuestState.Success, QuestLog.GetQuestState("First Meal"));
+				game.Do("frames 1");
+				Assert.Equal(new Vector3(1, 2, 3), game.Find("Marker").transform.position);
+				Assert.Equal(0, Switch(game, 5));   // switch 4 is not 9
 			}
 		}
 
@@ -242,6 +251,7 @@ namespace Game.Tests
 				game.Do("call Zone call twice", "frames 3");
 				Assert.Equal(0.8f, game.Block.currentBlockAchivements[3].progress, 3);
 				Assert.False(game.Block.currentBlockAchivements[3].unlocked);
+				Assert.Equal(new[] { 1, 1 }, new[] { 40, 80 }.Select(p => Count(game, "Social.ReportProgress YOUR_ACHIEVEMENT_ID_04 " + p)));   // the slot's progress
 				game.Do("call Zone call more", "frames 3");
 				Assert.Equal(1f, game.Block.currentBlockAchivements[3].progress);
 				Assert.True(game.Block.currentBlockAchivements[3].unlocked);

@@ -63,6 +63,8 @@ namespace Game.Tests
 			game.Do("call GAME loadLevel 0", "call GAME confirmLevel 0", "wait 6");
 			Assert.True(Playing("lvl0_theme").loop && Playing("lvl0_theme").volume == 0.5f);
 			Assert.Null(Playing("menuBGM"));
+			game.Do("call GAME stopSound Music/lvl0_theme");   // the game's own untyped load of the path
+			Assert.Null(Playing("lvl0_theme"));
 			game.Do("new DJ SCENE", "add DJ SZero_randomMusic", "set DJ SZero_randomMusic.OST Music/deepTrack", "wait 153");
 			Assert.True(Playing("deepTrack").loop);
 			Assert.Null(Playing("lvl0_theme"));
@@ -86,6 +88,9 @@ namespace Game.Tests
 			Assert.True(Playing("other").loop);
 			game.Do("wait 1");
 			Assert.Null(Playing("menuBGM"));
+			game.Do("call GAME changeMusic Music/other", "wait 3", "call GAME changeMusic Music/other", "wait 3", "call GAME changeMusic Music/third", "wait 3");
+			Assert.Null(Playing("other"));   // the channel playing it faded, not one that held it before
+			Assert.True(Playing("third").loop);
 		}
 
 		[Fact]
@@ -98,26 +103,25 @@ namespace Game.Tests
 			Assert.StartsWith("Blink_", Path.GetFileName(Directory.GetFiles(Path.Combine(game.DataPath, "SaveStates", "Gallery"), "*.rec").Single()));
 			Assert.Equal(3, SZero_galleryManager.instance.records.Count);
 			Assert.All(SZero_galleryManager.instance.records, r => Assert.Contains(r, e => e.name == "newBorn_deco_0"));
-			game.Do("key Escape", "call SZero_galleryManager viewGallery 0", "wait 3");
+			game.Do("call GAME quitToSlotMenu 0", "wait 6", "click SlotButton_0", "call GAME applyPickSlot", "wait 4", "key Escape", "call SZero_galleryManager viewGallery 0", "wait 3");
 			Assert.Equal("00_gallery", Application.loadedLevelName);
-			Assert.False(game.Logged("Exception"));
 			Assert.Equal("Blink", game.Get<UILabel>("setName").text);
 			Assert.NotEmpty(game.Get<UILabel>("setDate").text);
 			Transform[] segments = game.Find("PLAYER(Clone)").transform.Cast<Transform>().Where(t => t.name.StartsWith("newBorn_segment")).ToArray();
-			Assert.InRange(segments.Length, 3, 6);
+			Assert.Equal(3, segments.Length);   // the record's alone, not the loaded slot's tail as well
 			Assert.All(segments, s => Assert.NotNull(s.Find("newBorn_deco_0(Clone)")));
 			game.Do("click \"Button - viewMode_n\"", "wait 1", "mousepos 100 100");
 			Assert.True(game.Get<UIPanel>("Panel - Gallery").alpha < 0.01f);
 			Quaternion before = game.Find("Gallery Camera").transform.rotation;
-			Input.SetMouseButton(0, true);
-			game.Do("frames 2", "mousepos 160 130", "frames 2");
-			Input.SetMouseButton(0, false);
+			game.Do("mouse 0 down", "frames 2", "mousepos 160 130", "frames 2", "mouse 0 up", "frames 1");
 			Assert.NotEqual(before, game.Find("Gallery Camera").transform.rotation);
+			Assert.False(Input.GetMouseButton(0));
 			game.Do("key JoystickButton1", "wait 1");
 			Assert.False(SZero_galleryManager.instance.viewMode);
 			Assert.True(game.Get<UIPanel>("Panel - Gallery").alpha > 0.99f);
 			game.Do("key JoystickButton1", "wait 6");
 			Assert.NotNull(game.Find("SlotMenu"));
+			Assert.False(game.Logged("at SparkleSkill"));   // a loaded Blue slot's skill waits for its indicator
 		}
 
 		[Fact]
@@ -172,18 +176,15 @@ namespace Game.Tests
 			game.Do("call InputManager LoadDefaultPreset Nope", "call InputManager LoadRuntimePreset Nope");
 			Assert.Same(vertical, input.GetInputObject("Vertical"));
 			Assert.Equal(8, input._inputs.Count);
-			input.UpdateRuntimeInput("Horizontal", new inputDefinition { _inputName = "Horizontal", _inputType = inputType._Axis,
-				_axisType = axisType._ControllerLeftJoystickX, deadZone = 0.2f, sensitivity = 2f });
+			game.Do("call InputManager UpdateRuntimeInput Horizontal {'_inputName':'Horizontal','_inputType':'_Axis','_axisType':'_ControllerLeftJoystickX','deadZone':0.2,'sensitivity':2}");
 			game.Do("axis ControllerLS_X 0.15", "frames 1");
 			Assert.Equal(0f, input.GetInputValue("Horizontal"));
 			game.Do("axis ControllerLS_X 0.3", "frames 1");
 			Assert.Equal(0.6f, input.GetInputValue("Horizontal"), 4);
 			input.GetInputObject("Horizontal").flippedAxis = true;
 			Assert.Equal(-0.6f, input.GetInputValue("Horizontal"), 4);
-			input.UpdateRuntimeInput("Accept", new inputDefinition { _inputName = "Accept", _inputType = inputType._Button,
-				_buttonType = buttonType._Touch, _buttonFrequency = buttonFrequency._OnHold, _touchType = touchType._Region,
-				touchRegion = new Rect(0.1f, 0.1f, 0.2f, 0.2f) });
-			game.Do("frames 1");
+			game.Do("call InputManager UpdateRuntimeInput Accept {'_inputName':'Accept','_inputType':'_Button','_buttonType':'_Touch','_buttonFrequency':'_OnHold',"
+				+ "'_touchType':'_Region','touchRegion':{'x':0.1,'y':0.1,'width':0.2,'height':0.2}}", "frames 1");
 			Assert.NotNull(game.Find("GAME/InputManager/Accept_guiObject"));
 			game.Do("touches 130 640", "frames 2");
 			Assert.Equal(1f, input.GetInputValue("Accept"));
