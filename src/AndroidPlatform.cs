@@ -81,7 +81,7 @@ public class AndroidPlatform : MonoBehaviour, IPlatform
 			return;
 		}
 		
-		// If the user is already signed in, authComplete is never called.
+		// If the user is already signed in, authComplete is told so at once.
 		if ((Social.localUser == null) || (!Social.localUser.authenticated))
 		{
 			_authInProgress = true;
@@ -89,6 +89,10 @@ public class AndroidPlatform : MonoBehaviour, IPlatform
 			_authComplete = authComplete;
 			
 			Social.localUser.Authenticate(AuthenticateCallback);
+		}
+		else if (authComplete != null)
+		{
+			authComplete(true);
 		}
 	}
 

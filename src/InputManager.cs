@@ -116,14 +116,14 @@ public class InputManager : MonoBehaviour
 				// the touchRect already stored in pixels.
 				if(definition._touchType == touchType._Region)
 				{
-					usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - definition.touchRegion.width * 0.5f,
-											  Screen.height * definition.touchRegion.y - definition.touchRegion.height * 0.5f,
+					usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - Screen.width * definition.touchRegion.width * 0.5f,
+											  Screen.height * definition.touchRegion.y - Screen.height * definition.touchRegion.height * 0.5f,
 											  definition.touchRegion.width,
 											  definition.touchRegion.height);
 					
-					// Overwrites the width and height just set, so the x and y offsets above still
-					// subtract half the fractional size, not half the pixel size. At 1000 px wide
-					// with x 0.5 and width 0.2, x is 499.9 and width 200.
+					// Overwrites the width and height just set with the pixel sizes the x and y
+					// offsets above subtract half of. At 1000 px wide with x 0.5 and width 0.2, x
+					// is 400 and width 200.
 					usePixelOffset.width = Screen.width * definition.touchRegion.width;
 					usePixelOffset.height = Screen.height * definition.touchRegion.height;
 					
@@ -168,15 +168,15 @@ public class InputManager : MonoBehaviour
 						{
 							// For the joystick kind y is flipped to bottom-left origin here, while
 							// the touchpad kind keeps top-left; initialize gets them as they are.
-							usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - definition.touchRegion.width * 0.5f,
-					      			  				  Screen.height - (Screen.height * definition.touchRegion.y - definition.touchRegion.height * 0.5f),
+							usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - Screen.width * definition.touchRegion.width * 0.5f,
+					      			  				  Screen.height - (Screen.height * definition.touchRegion.y - Screen.height * definition.touchRegion.height * 0.5f),
 					      			  				  definition.touchRegion.width,
 					      			  				  definition.touchRegion.height);
 						}
 						else if(definition._virtualJoystickType == virtualJoystickType._TouchPad)
 						{
-							usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - definition.touchRegion.width * 0.5f,
-							    			  		  Screen.height * definition.touchRegion.y - definition.touchRegion.height * 0.5f,
+							usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - Screen.width * definition.touchRegion.width * 0.5f,
+							    			  		  Screen.height * definition.touchRegion.y - Screen.height * definition.touchRegion.height * 0.5f,
 							    			  		  definition.touchRegion.width,
 							    			  		  definition.touchRegion.height);
 						}
@@ -426,8 +426,8 @@ public class InputManager : MonoBehaviour
 				{
 					if(Input.touchCount > 0)
 					{
-						// Every touch overwrites _value, so the last touch in the array decides
-						// the OnDown and OnUp result.
+						// A touch that presses an OnDown or OnUp button ends the scan, so a later
+						// touch elsewhere can't clear it.
 						foreach(Touch touch in Input.touches)
 						{
 							if(definition._buttonFrequency == buttonFrequency._OnDown)
@@ -438,7 +438,10 @@ public class InputManager : MonoBehaviour
 								touchPos.y = Screen.height - touchPos.y;
 								
 								if(definition.touchRect.Contains(touchPos) && touch.phase == TouchPhase.Began)
+								{
 									definition._value = 1;
+									break;
+								}
 								else
 									definition._value = 0;
 							}
@@ -448,7 +451,10 @@ public class InputManager : MonoBehaviour
 								touchPos.y = Screen.height - touchPos.y;
 								
 								if(definition.touchRect.Contains(touchPos) && touch.phase == TouchPhase.Ended)
+								{
 									definition._value = 1;
+									break;
+								}
 								else
 									definition._value = 0;
 							}
@@ -567,24 +573,26 @@ public class InputManager : MonoBehaviour
 				{
 					if(Input.GetKey(definition.primaryKeyCode))
 					{
-						// Uses the fixed step in Update, so the ramp speed follows frame rate: 3
-						// per fixed step, at 0.02 s about 17 frames from 0 to 1.
-						definition._value += Time.fixedDeltaTime * 3f;
-						if(definition._value > 1)
-							definition._value = 1;
+						// Ramps 3 per second, about a third of a second from 0 to 1.
+						definition._keyValue += Time.deltaTime * 3f;
+						if(definition._keyValue > 1)
+							definition._keyValue = 1;
 					}
 					else if(Input.GetKey(definition.secondaryKeyCode))
 					{
-						definition._value -= Time.fixedDeltaTime * 3f;
-						if(definition._value < -1)
-							definition._value = -1;
+						definition._keyValue -= Time.deltaTime * 3f;
+						if(definition._keyValue < -1)
+							definition._keyValue = -1;
 					}
 					else
 					{
 						// Eases back toward 0 but never exactly reaches it; the dead zone below
 						// snaps small values to 0.
-						definition._value = Mathf.Lerp(definition._value,0,Time.fixedDeltaTime*10f);
+						definition._keyValue = Mathf.Lerp(definition._keyValue,0,Time.deltaTime*10f);
 					}	
+					// The ramp keeps its own value, so the dead zone and sensitivity below apply
+					// to it afresh each frame.
+					definition._value = definition._keyValue;
 				}
 				else if(definition._axisType == axisType._MouseWheel)
 				{
@@ -805,8 +813,8 @@ public class InputManager : MonoBehaviour
 				
 				if(definition._touchType == touchType._Region)
 				{
-					usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - definition.touchRegion.width * 0.5f,
-											  Screen.height * definition.touchRegion.y - definition.touchRegion.height * 0.5f,
+					usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - Screen.width * definition.touchRegion.width * 0.5f,
+											  Screen.height * definition.touchRegion.y - Screen.height * definition.touchRegion.height * 0.5f,
 											  definition.touchRegion.width,
 											  definition.touchRegion.height);
 					
@@ -846,15 +854,15 @@ public class InputManager : MonoBehaviour
 					{
 						if(definition._virtualJoystickType == virtualJoystickType._Joystick)
 						{
-							usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - definition.touchRegion.width * 0.5f,
-					      			  				  Screen.height - (Screen.height * definition.touchRegion.y - definition.touchRegion.height * 0.5f),
+							usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - Screen.width * definition.touchRegion.width * 0.5f,
+					      			  				  Screen.height - (Screen.height * definition.touchRegion.y - Screen.height * definition.touchRegion.height * 0.5f),
 					      			  				  definition.touchRegion.width,
 					      			  				  definition.touchRegion.height);
 						}
 						else if(definition._virtualJoystickType == virtualJoystickType._TouchPad)
 						{
-							usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - definition.touchRegion.width * 0.5f,
-							    			  		  Screen.height * definition.touchRegion.y - definition.touchRegion.height * 0.5f,
+							usePixelOffset = new Rect(Screen.width * definition.touchRegion.x - Screen.width * definition.touchRegion.width * 0.5f,
+							    			  		  Screen.height * definition.touchRegion.y - Screen.height * definition.touchRegion.height * 0.5f,
 							    			  		  definition.touchRegion.width,
 							    			  		  definition.touchRegion.height);
 						}

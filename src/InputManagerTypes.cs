@@ -46,6 +46,11 @@ public class inputDefinition
 	public float sensitivity = 1;
 	public bool flippedAxis;
 	public float _value;
+	/// <summary>
+	/// A _Key axis's ramp before dead zone and sensitivity.
+	/// </summary>
+	[System.NonSerialized]
+	public float _keyValue;
 }
 
 /// <summary>

@@ -101,10 +101,10 @@ public class MouseOrbitImproved : MonoBehaviour {
 			
 			// Collision detection
 			RaycastHit collision;
-			// A hit between target and camera shortens distance, and the change persists; distance
-			// is never restored afterwards.
+			// A hit between target and camera shortens distance, no closer than distanceMin, and
+			// the change persists; distance is never restored afterwards.
 			if (Physics.Linecast (target.position, transform.position, out collision)) {
-				distance -= collision.distance;
+				distance = Mathf.Max(distance - collision.distance, distanceMin);
 			}
 
 			Vector3 negDistance = new Vector3(0.0f, 0.0f, -distance);

@@ -112,6 +112,8 @@ namespace Game.Tests
 			Assert.All(segments, s => Assert.NotNull(s.Find("newBorn_deco_0(Clone)")));
 			game.Do("click \"Button - viewMode_n\"", "wait 1", "mousepos 100 100");
 			Assert.True(game.Get<UIPanel>("Panel - Gallery").alpha < 0.01f);
+			game.Do("new Rock", "add Rock SphereCollider", "move Rock 0 0 -3.5", "frames 5", "active Rock false");
+			Assert.Equal(0.5f, game.Get<MouseOrbitImproved>("Gallery Camera").distance);   // an obstacle brings it to distanceMin, not through the pivot
 			Quaternion before = game.Find("Gallery Camera").transform.rotation;
 			game.Do("mouse 0 down", "frames 2", "mousepos 160 130", "frames 2", "mouse 0 up", "frames 1");
 			Assert.NotEqual(before, game.Find("Gallery Camera").transform.rotation);
@@ -190,6 +192,13 @@ namespace Game.Tests
 			Assert.Equal(1f, input.GetInputValue("Accept"));
 			game.Do("touches", "frames 2");
 			Assert.Equal(0f, input.GetInputValue("Accept"));
+			game.Do("touches 20 700", "frames 2");   // the region's rect is centred on its point
+			Assert.Equal(1f, input.GetInputValue("Accept"));
+			game.Do("touches", "call InputManager UpdateRuntimeInput Accept {'_inputName':'Accept','_inputType':'_Button','_buttonType':'_Touch','_buttonFrequency':'_OnDown',"
+				+ "'_touchType':'_Region','touchRegion':{'x':0.1,'y':0.1,'width':0.2,'height':0.2}}", "frames 1", "touches 130 640 900 100", "frames 1");
+			Assert.Equal(1f, input.GetInputValue("Accept"));   // a later touch elsewhere doesn't clear the press
+			game.Do("call InputManager UpdateRuntimeInput Vertical {'_inputName':'Vertical','_inputType':'_Axis','_axisType':'_Key','primaryKeyCode':'W','deadZone':0.2,'sensitivity':2}", "key W 30");
+			Assert.True(input.GetInputValue("Vertical") > 1.5f);   // the dead zone doesn't hold the ramp at 0
 		}
 
 		[Fact]
