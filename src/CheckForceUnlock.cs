@@ -32,10 +32,9 @@ public class CheckForceUnlock : MonoBehaviour {
 		string[] pullLevelQuests_names = strLevelsQuests_names.Split("|"[0]);
 		
 		foreach(string quest in pullLevelQuests){
-			// An empty entry stops the whole scan, so a level with empty associatedQuests hides
-			// the quests of every level after it.
+			// Empty entries, from levels without quests and the trailing '|', are skipped.
 			if(quest == string.Empty){
-				break;
+				continue;
 			}
 
 			QuestState state = QuestLog.GetQuestState(quest);
@@ -54,9 +53,9 @@ public class CheckForceUnlock : MonoBehaviour {
 		// 2.
 		SparkleGameManager.instance.currentGameBlock.currentBlockSwitches[15].intValue = 2; // Collectable dialogue check
 		if(SparkleGameManager.instance.currentGameBlock.currentBlockSwitches[16].intValue == 2){
-			// Add does not check for duplicates, so running this again puts level 9 in the list a
-			// second time.
-			SparkleGameManager.instance.currentGameBlock.unlockedLevels.Add(9); // Finally unlocking last level
+			// Level 9 goes in the list once, however often this runs.
+			if(!SparkleGameManager.instance.currentGameBlock.unlockedLevels.Contains(9))
+				SparkleGameManager.instance.currentGameBlock.unlockedLevels.Add(9); // Finally unlocking last level
 			foreach(updateWorldLevelButtonIcon u in SparkleGameManager.instance.uwlbi){
 				u.updateWorldLevelIcon();
 			}

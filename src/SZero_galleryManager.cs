@@ -71,7 +71,7 @@ public class SZero_galleryManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Records each segment's decorations as local transforms and writes them as JSON. The file is
-	/// named sparkleName + "_HH-mm_dd_MMMM" + ".rec", so everything before the first '_' is the
+	/// named sparkleName + "_HH-mm-ss_dd_MMMM" + ".rec", so everything before the first '_' is the
 	/// display name used in loading().
 	/// </summary>
 	public void takeSparkleSnapshot (int x) {
@@ -130,7 +130,7 @@ public class SZero_galleryManager : MonoBehaviour {
 			records.Add (_r);
 		}
 		
-		File.WriteAllText (SparkleGame.saveGameManager.GetGalleryGameDirectory() + SparkleGameManager.instance.currentGameBlock.sparkleName + System.DateTime.UtcNow.ToString("_HH-mm_dd_MMMM") + ".rec", Serialization.UnitySerializer.JSONSerialize(records));
+		File.WriteAllText (SparkleGame.saveGameManager.GetGalleryGameDirectory() + SparkleGameManager.instance.currentGameBlock.sparkleName + System.DateTime.UtcNow.ToString("_HH-mm-ss_dd_MMMM") + ".rec", Serialization.UnitySerializer.JSONSerialize(records));
 		SparkleCommunityManager.instance.unlockAchivement(4);
 	}
 	
@@ -193,7 +193,7 @@ public class SZero_galleryManager : MonoBehaviour {
 			foreach (SparkleGame.segmentRecord r in l) {
 				GameObject o = Resources.Load (r.name, typeof (GameObject)) as GameObject;
 				
-				if (o.name != string.Empty) {
+				if (o != null && o.name != string.Empty) {
 										
 					GameObject _o = Instantiate (o, transform.position, Quaternion.identity) as GameObject;
 					// IndexOf finds the list's position by reference. Each record list is a

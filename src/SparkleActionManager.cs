@@ -72,7 +72,8 @@ public class SparkleActionManager : MonoBehaviour
 		//finish up
 		
 		if(_questOk && _switchOk && _immuneOk){
-			StartCoroutine(run(ID));
+			// A chain set off by OnDisable plays on the game manager, as this object is inactive.
+			(gameObject.activeInHierarchy ? this : (MonoBehaviour)SparkleGameManager.instance).StartCoroutine(run(ID));
 		}
 		else if (_a.failureConditionCall!=string.Empty){
 			transform.SendMessage("call", _a.failureConditionCall);
@@ -87,8 +88,8 @@ public class SparkleActionManager : MonoBehaviour
 	IEnumerator run(int ID){
 		
 		// A chain already playing is not restarted, so a second trigger during playback is dropped
-		// rather than queued.
-		if(actions[ID].isPlaying){
+		// rather than queued. A chain with no keys has nothing to play.
+		if(actions[ID].isPlaying || actions[ID].keys.Count == 0){
 			yield break;
 		}
 		else{
@@ -96,8 +97,6 @@ public class SparkleActionManager : MonoBehaviour
 		}
 		
 		sparkleAction _a = actions[ID];
-		// A chain with no keys throws on the first index and leaves isPlaying stuck true, so every
-		// later call is dropped.
 		int _currentKey = 0;
 
 		while(true){
@@ -115,8 +114,8 @@ public class SparkleActionManager : MonoBehaviour
 
 				if(_a.keys[_currentKey].objectToOperate == null){
 					Debug.LogWarning("You are trying to run Action of type Object where object is Missing!");
-					// Stops the chain without clearing isPlaying, so this chain can never be
-					// started again on this object.
+					// Stops the chain and clears isPlaying, so it can be started again.
+					actions[ID].isPlaying = false;
 					break;
 				}
 				

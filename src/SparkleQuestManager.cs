@@ -160,7 +160,7 @@ public class SparkleQuestManager : MonoBehaviour
 		foreach(levelInfo lvl in SparkleData.instance.data.levels)
 		{
 			// Each level adds a trailing '|', so the joined string ends in an empty entry; the
-			// loop below stops at the first empty name.
+			// loop below skips empty names.
 			questsPicker += lvl.associatedQuests + '|';
 			string[] ql = lvl.associatedQuests.Split('|');
 			for(int y=0;y<ql.Length;y++)
@@ -176,21 +176,23 @@ public class SparkleQuestManager : MonoBehaviour
 		GameObject questTemplate = GameObject.Find("Window_questLog");
 		GameObject questParent = GameObject.Find("QuestLog_scrollView");
 		int g = 0;
+		int n = -1;
 		foreach(string q in currentQuestsNames)
 		{
-			// crutch for 2 more pipes in questPicker
+			n++;
+			// crutch for the pipes of levels without quests and the trailing one in questPicker
 			if(q == string.Empty)
-				 break;
+				 continue;
 				
 			QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(q);
 			if(state == QuestState.Active || state == QuestState.Success)
 			{
 				
-				// Only the first name in the list reuses the scene template; every other shown
-				// quest gets a clone.
-				if(System.Array.IndexOf(currentQuestsNames, q) == 0)
+				// Only the first shown quest reuses the scene template; every other shown quest
+				// gets a clone.
+				if(g == 0)
 				{
-					(questTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[System.Array.IndexOf(currentQuestsNames, q)] + " : " + q;
+					(questTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[n] + " : " + q;
 					(questTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).text = DialogueLua.GetItemField(q, "Description").AsString;
 					if(state == QuestState.Success)
 					{
@@ -215,7 +217,7 @@ public class SparkleQuestManager : MonoBehaviour
 					qTemplate.transform.localScale = Vector3.one;
 					// Each shown entry moves 150 units lower; hidden quests leave no gap.
 					qTemplate.transform.localPosition = questTemplate.transform.localPosition + new Vector3(0f,g,0f);
-					(qTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[System.Array.IndexOf(currentQuestsNames, q)] + " : " + q;
+					(qTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[n] + " : " + q;
 					(qTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).text = DialogueLua.GetItemField(q, "Description").AsString;
 					
 					temporaryQuestLogEntries.Add(qTemplate);

@@ -63,9 +63,16 @@ namespace Game.Tests
 				Assert.True(game.Logged("Alert: Mission: First Meal"));
 
 				game.Do("call SparkleQuestManager showMenuQuestLog");
-				Transform entry = game.Find("QuestLog_scrollView").transform.Find("Window_questLog(Clone)");
-				Assert.Equal("Level 1 : First Meal", entry.Find("Quest_label").GetComponent<UILabel>().text);
-				Assert.Equal("Absorb ten elements.", entry.Find("Quest_state").GetComponent<UILabel>().text);
+				Transform template = game.Find("Window_questLog").transform;   // the first shown quest, though not the list's first
+				Assert.Equal("Level 1 : First Meal", template.Find("Quest_label").GetComponent<UILabel>().text);
+				Assert.Equal("Absorb ten elements.", template.Find("Quest_state").GetComponent<UILabel>().text);
+
+				SparkleData.instance.data.levels[2].associatedQuests = "";
+				QuestLog.SetQuestState("Lost Eggs", QuestState.Active);
+				game.Do("call SparkleQuestManager showMenuQuestLog");
+				Transform entry = game.Find("QuestLog_scrollView").transform.Find("Window_questLog(Clone)");   // after a level without quests
+				Assert.Equal("Level 3 : Lost Eggs", entry.Find("Quest_label").GetComponent<UILabel>().text);
+				Assert.Equal(template.localPosition.y - 150, entry.localPosition.y);
 			}
 		}
 
@@ -195,6 +202,9 @@ namespace Game.Tests
 				Assert.Equal(1, Switch(game, 17));
 				game.Do("call Zone call slow", "wait 2");
 				Assert.Equal(2, Switch(game, 17));
+				zone.actions.Add(Chain("off", actionTrigger.OnDisable, SetSwitch(18, 1)));
+				game.Do("active Zone false", "frames 1");
+				Assert.Equal(1, Switch(game, 18));   // plays though its object is now inactive
 			}
 		}
 
