@@ -223,7 +223,8 @@ public class SparkleActionManager : MonoBehaviour
 				}				
 				
 				if(_a.keys[_currentKey]._sparkleGroupType == sparkleGameKeyType.unlockLevel){
-					SparkleGameManager.instance.currentGameBlock.unlockedLevels.Add(_a.keys[_currentKey].intVariable);
+					if(!SparkleGameManager.instance.currentGameBlock.unlockedLevels.Contains(_a.keys[_currentKey].intVariable))
+						SparkleGameManager.instance.currentGameBlock.unlockedLevels.Add(_a.keys[_currentKey].intVariable);
 					foreach(updateWorldLevelButtonIcon u in SparkleGameManager.instance.uwlbi){
 						u.updateWorldLevelIcon();
 					}
