@@ -56,9 +56,8 @@ public class SZero_randomChainSegment : MonoBehaviour {
 				}
 				
 				if (_temp.Contains (_int)) {
-					// A repeated pick ends the decoration early and returns without clearing
-					// working.
-					return;
+					// A repeated pick ends the decoration early; working is cleared below.
+					break;
 				}
 				
 				_temp.Add(_int);

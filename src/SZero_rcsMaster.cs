@@ -117,8 +117,10 @@ public class SZero_rcsMaster : MonoBehaviour {
 		
 		yield return new WaitForSeconds (1f);
 		
-		// Every segment below this object receives the same index list.
-		BroadcastMessage ("randomizeChains", ints, SendMessageOptions.DontRequireReceiver);
+		// Every segment below this object receives the same index list, once.
+		if (isPlayerInstance) {
+			BroadcastMessage ("randomizeChains", ints, SendMessageOptions.DontRequireReceiver);
+		}
 		
 		if (!isPlayerInstance) {
 			updateRandomChains ();

@@ -45,7 +45,7 @@ public class SZero_roseEnemyRoot : MonoBehaviour {
 					// states 1 and 2 look targets up by that index.
 					basePositions.Add(spike.transform.localPosition);
 					// The extended target sits 5 units further out along the spike's own up axis.
-					offPositions.Add(spike.transform.localPosition + spike.transform.up * 5);
+					offPositions.Add(transform.InverseTransformPoint(spike.transform.position + spike.transform.up * 5));
 
 					currSpikeRot += step;
 			}

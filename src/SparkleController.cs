@@ -514,6 +514,7 @@ public class SparkleController : MonoBehaviour
 		// it came with a force of 1000.
 		if (collision.gameObject.layer == 12 && changingLayer) 
 		{
+			changingLayer = false;
 			if (layerDirection == -1) 
 			{
 				rigid.AddForce(Vector3.up*1000);

@@ -139,13 +139,13 @@ public class SparkleForceField : MonoBehaviour
 		}
 		
 		//	A TODOS LOS OBJETOS DENTRO DEL TRIGGER RIGIDS
-		foreach(Rigidbody body in rigids)
+		foreach(Rigidbody body in rigids.ToArray())
 		{
 			//ERROR POR EL USO INTERNO DE LOS BROADCAST
 			if (body == null) 
 			{
 				rigids.Remove(body);
-				break;
+				continue;
 			}
 
 			//	DIRECCION RELATIVA AL OBJETO, HACIA AFUERA (EXPLOSION)
@@ -168,7 +168,7 @@ public class SparkleForceField : MonoBehaviour
 			if (distanceRelative) 
 			{
 				//DISTANCIA ENTRE LA ENTIDAD DEL CAMPO Y EL OBJETO EN FUNCION DEL RADIO MAXIMO DEL CAMPO
-				forceMultiplier =  1 - (Vector3.Distance(transform.position,body.transform.position)/myCollider.radius);
+				forceMultiplier =  1 - (Vector3.Distance(transform.position,body.transform.position)/(myCollider.radius*Mathf.Max(transform.lossyScale.x,Mathf.Max(transform.lossyScale.y,transform.lossyScale.z))));
 			}
 			else 
 			{

@@ -161,6 +161,8 @@ public class SparkleGameManager : MonoBehaviour
             yield break;
         }
 
+        // Set before the half-second blink, so a second call in that window is blocked.
+        isLoading = true;
         isInMenus = false;
 
         hideMenuWithSelectivePause(false, true, true);
@@ -181,10 +183,6 @@ public class SparkleGameManager : MonoBehaviour
         }
 
         Resources.UnloadUnusedAssets();
-
-        // isLoading is set only after the half-second blink, so a second call in that window is
-        // not blocked.
-        isLoading = true;
 
         if (SparkleController.currentPlayer != null)
         {

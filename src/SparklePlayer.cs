@@ -84,6 +84,8 @@ public class SparklePlayer : MonoBehaviour
 			rigidbody.drag = player.stats.friction;
 			Vector3 s = transform.localScale;
 			s.x = player.stats.absorptionRange;
+			s.y = player.stats.absorptionRange;
+			s.z = player.stats.absorptionRange;
 			transform.localScale = s;
 		}
 		else
@@ -455,7 +457,7 @@ public class SparklePlayer : MonoBehaviour
 					int xpCurrent = SparkleGameManager.instance.currentGameBlock.player.lifeTimeAbsorption;// blue + red + green absorption;
 					
 					// add extra experience for winning battle
-					int xp = xpRequire - xpCurrent + 1 ;
+					int xp = xpRequire > xpCurrent ? xpRequire - xpCurrent + 1 : 1 ;
 					
 					SparkleGameManager.instance.currentGameBlock.player.blueExperience += xp;
 					SparkleGameManager.instance.currentGameBlock.player.lifeTimeAbsorption += xp;

@@ -13,10 +13,12 @@ public class SparkleSavedObject : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Any destruction records the ID, including the Destroy in OnEnable and scene unloads, so the
-	/// ID stays recorded.
+	/// Any destruction outside a level load records the ID, including the Destroy in OnEnable, so the
+	/// ID stays recorded; the old scene torn down by a level load records nothing.
 	/// </summary>
 	void OnDestroy(){
-		SparkleGameManager.instance.currentGameBlock.savedObjectsData.Add(ID);
+		if (!SparkleGameManager.instance.isLoading){
+			SparkleGameManager.instance.currentGameBlock.savedObjectsData.Add(ID);
+		}
 	}
 }

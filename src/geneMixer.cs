@@ -251,16 +251,15 @@ public class geneMixer : MonoBehaviour
         newGene.redAmount= redElementsToAdd;
 
 
-		// The bonus fields already hold per-cost values from updateLabels. Each one is divided by
-		// neededPointsBase again here.
-		newGene.stats.attack = attackBonus/neededPointsBase;
-		newGene.stats.defence = defenceBonus/neededPointsBase;
-		newGene.stats.speed = speedBonus/neededPointsBase;
-		newGene.stats.throtle = throtleBonus/neededPointsBase;
-		newGene.stats.agility = agilityBonus/neededPointsBase;
-		newGene.stats.friction = frictionBonus/neededPointsBase;
-		newGene.stats.absorptionDelay = eatFrequencyBonus/neededPointsBase;
-		newGene.stats.absorptionRange = eatRangeBonus/neededPointsBase;
+		// The bonus fields already hold per-cost values from updateLabels.
+		newGene.stats.attack = attackBonus;
+		newGene.stats.defence = defenceBonus;
+		newGene.stats.speed = speedBonus;
+		newGene.stats.throtle = throtleBonus;
+		newGene.stats.agility = agilityBonus;
+		newGene.stats.friction = frictionBonus;
+		newGene.stats.absorptionDelay = eatFrequencyBonus;
+		newGene.stats.absorptionRange = eatRangeBonus;
 
         // The gene is added and stats are recalculated before experience is deducted and used
         // points are recorded. The mutation and skill checks below then see the updated totals.
@@ -327,8 +326,8 @@ public class geneMixer : MonoBehaviour
     void updateLabels(){
         float totalPoints = (greenElementsToAdd + redElementsToAdd + blueElementsToAdd);
         // Each channel is the share of its colour in the selection. For example, 2 red, 1 green
-        // and 1 blue give (0.5, 0.25, 0.25).
-        newGeneColor = new Color(redElementsToAdd / totalPoints, greenElementsToAdd / totalPoints, blueElementsToAdd / totalPoints);
+        // and 1 blue give (0.5, 0.25, 0.25); with nothing selected it is the faint white default.
+        newGeneColor = totalPoints > 0 ? new Color(redElementsToAdd / totalPoints, greenElementsToAdd / totalPoints, blueElementsToAdd / totalPoints) : new Color(1, 1, 1, 0.3f);
         newGeneColorSprite.color = newGeneColor;
         geneColorParticles.startColor = newGeneColor;
         if (neededPoints <= 0)

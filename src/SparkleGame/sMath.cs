@@ -91,9 +91,11 @@ namespace SparkleGame
 
 			p.player.stats = copyStats(baseStat);
             p.GetComponent<Rigidbody>().drag = baseStat.friction; 
-            // Only the x scale takes absorptionRange here; y and z keep their current values.
+            // absorptionRange becomes the uniform scale on all three axes, as for the current player.
             Vector3 tmp = p.transform.localScale;
             tmp.x = baseStat.absorptionRange;
+            tmp.y = baseStat.absorptionRange;
+            tmp.z = baseStat.absorptionRange;
             p.transform.localScale = tmp;
 		}
 

@@ -49,6 +49,7 @@ namespace Game.Tests
 				Assert.Equal(new[] { 0, 1 }, saved.unlockedLevels);
 				Assert.Null(GameObject.Find("SlotMenu"));
 				Assert.Equal("GAME", game.Find("PLAYER").transform.parent.name);
+				Assert.Equal(Vector3.one * 1.5f, game.Find("GAME/PLAYER/Head").transform.localScale);   // the initial absorption range, on all axes
 				Assert.Equal(SparkleData.instance.data.achivements.Count, game.Find("Achivements_scrollView").transform.childCount);
 			}
 		}
@@ -145,6 +146,10 @@ namespace Game.Tests
 				Assert.True(SparkleRadar.instance.isReady);
 				Assert.Equal(sparkleControllerType.Player, game.Player.controllType);
 				Assert.False(SparkleGameManager.instance.isPlayerPaused);
+				game.Do("new Pickup SCENE", "add Pickup SparkleSavedObject", "set Pickup SparkleSavedObject.ID 7", "call GAME loadLevel 0",
+					"call GAME confirmLevel 0", "frames 5", "call GAME confirmLevel 0", "wait 6");   // confirmed again during the blink
+				Assert.Single(Object.FindObjectsOfType<SZero_Game>());   // the level's content once
+				Assert.DoesNotContain(7, game.Block.savedObjectsData);   // left behind untouched, not taken
 			}
 		}
 

@@ -73,6 +73,13 @@ namespace Game.Tests
 			Assert.Equal(0f, plane.position.y, 2);
 			Assert.True(game.Find("GAME/SCENE/Game/0").activeSelf);
 			Assert.False(game.Find("GAME/SCENE/Game/2").activeSelf);
+			game.Do("wait 2");   // landed; a ledge on layer 12 just above the head turns the next climb back
+			game.Player.rigidbody.velocity = Vector3.zero;
+			game.Do(string.Format(CultureInfo.InvariantCulture, "move GAME/PLAYER/Head {0} 0 {1}", game.Player.transform.position.x, game.Player.transform.position.z),
+				"new Ledge", "add Ledge BoxCollider", "layer Ledge 12", "set Ledge BoxCollider.size 200,1,200", "move Ledge 0 3 0", "call GAME/PLAYER/Head goUp", "wait 3");
+			Assert.Equal(0, game.Player.currentLayer);
+			Assert.Equal(0f, plane.position.y, 2);
+			Assert.Equal(sparkleControllerType.Player, game.Player.controllType);
 		}
 
 		[Fact]
@@ -148,7 +155,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1, 3 }, new[] { p.greenExperience, p.usedGreenPoints });
 			Assert.Equal(sparkleType.Green, p._type);
 			Assert.Equal(new[] { "immuneToAll" }, game.Player.GetComponents<SparkleSkill>().Where(k => k.enabled).Select(k => k.GetType().Name));
-			Assert.Equal(5f + 1f, p.stats.defence, 3);   // 3 green x 3 defence, scaled by the cost twice
+			Assert.Equal(5f + 3f, p.stats.defence, 3);   // 3 green x 3 defence, scaled by the cost once
 			Assert.Equal(Vector3.one * p.stats.absorptionRange, game.Player.transform.localScale);
 			Assert.Equal(p.stats.friction, game.Player.rigidbody.drag);
 			Assert.True(oldLink == null);   // the tail was rebuilt

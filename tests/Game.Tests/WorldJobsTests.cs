@@ -46,6 +46,7 @@ namespace Game.Tests
 				SparklePlayer fish = Creature(game, "Fish", "Demo", "AI_Passive", 0, "20 0 20", "new Sonar Fish", "add Sonar SparkleAISonar",
 					"set Sonar SphereCollider.isTrigger true", "set Sonar SphereCollider.radius 20", "add Sonar Rigidbody",
 					"set Sonar Rigidbody.isKinematic true", "set Sonar SparkleAISonar.player @FishHead", "set Sonar SparkleAISonar.controller @FishHead");
+				Assert.Equal(Vector3.one * fish.player.stats.absorptionRange, fish.transform.localScale);   // uniform, like the player's
 				game.Do("new Food", "add Food SparkleCollectable", "set Food SparkleCollectable.elementIndex 1", "move Food 21 0 30", "wait 4");
 				Assert.Null(GameObject.Find("Food"));
 				Assert.Equal(1, fish.player.redExperience);
@@ -93,6 +94,13 @@ namespace Game.Tests
 				Assert.InRange(faded.material.GetColor("_TintColor").a, 0f, 0.9f);
 				game.Do("wait 1");
 				Assert.Null(GameObject.Find("Crab"));
+				game.Block.player.lifeTimeAbsorption = 1000;   // already past the next level's need
+				int blue = game.Block.player.blueExperience;
+				SparklePlayer eel = Creature(game, "Eel", "Demo", "AI_Passive", 0, "100 0 100");
+				eel.player.currentHp = 10;
+				Hold(game, eel, 90);
+				Assert.True(game.Logged("Killing opponent: EelHead"));
+				Assert.Equal(blue + 1, game.Block.player.blueExperience);   // a bonus, never a loss
 			}
 		}
 
@@ -113,6 +121,15 @@ namespace Game.Tests
 				Assert.True(bug.working);
 				game.Do("move GAME/PLAYER/Head -60 0 -60", "frames 3");
 				Assert.False(bug.working);
+
+				game.Do("new Rose", "new Spike", "new Gem", "add Rose SZero_roseEnemyRoot", "set Rose SZero_roseEnemyRoot.spikeObject @Spike",
+					"set Rose SZero_roseEnemyRoot.collectable @Gem", "move Rose 300 0 300");
+				Transform rose = game.Find("Rose").transform;
+				rose.rotation = Quaternion.Euler(0, 90, 0);   // a rose root placed turned and scaled
+				rose.localScale = Vector3.one * 2;
+				game.Do("wait 9.5");   // bobs for 5 s, then its spikes reach out 5 further along their own up
+				Assert.Equal(8, rose.childCount);
+				Assert.All(rose.Cast<Transform>(), s => Assert.Equal(6f, Vector3.Dot(s.position - rose.position, s.up), 1));
 			}
 		}
 
@@ -134,6 +151,11 @@ namespace Game.Tests
 				Assert.True(game.Block.player.currentHp <= 82);
 				game.Do("set Field SparkleForceField.playerOnly false", "move Rock 300 0 300", "frames 2", "move Rock " + rockAt, "wait 1.1");
 				Assert.True(rock.velocity.z > 5f);
+				game.Find("Field").transform.localScale = Vector3.one * 3;   // a 30-unit field, weaker towards its edge
+				game.Do("set Field SparkleForceField.distanceRelative true", "move Rock 300 0 300", "frames 2", "move Rock " + (p.x + 20) + " 0 " + p.z);
+				rock.velocity = Vector3.zero;
+				game.Do("wait 1.1");
+				Assert.InRange(rock.velocity.z, 0.1f, 5f);   // pushed, not pulled
 			}
 		}
 
