@@ -121,8 +121,7 @@ public class SZero_rcsMaster : MonoBehaviour {
 		if (isPlayerInstance) {
 			BroadcastMessage ("randomizeChains", ints, SendMessageOptions.DontRequireReceiver);
 		}
-		
-		if (!isPlayerInstance) {
+		else {
 			updateRandomChains ();
 		}
 		
