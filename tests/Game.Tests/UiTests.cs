@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 15-18 and 20: settings, sound and music, gallery, input configuration, world menu and HUD.</summary>
-	public class UiJobsTests
+	/// <summary>Settings, sound and music, gallery, input configuration, world menu and HUD.</summary>
+	public class UiTests
 	{
 		static AudioSource Playing(string clip) => soundPlayer.instance.channels.FirstOrDefault(c => c.isPlaying && c.clip != null && c.clip.name == clip);
 

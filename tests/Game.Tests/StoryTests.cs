@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 11-14: quests, action chains, conversations, achievements.</summary>
-	public class StoryJobsTests
+	/// <summary>Quests, action chains, conversations, achievements.</summary>
+	public class StoryTests
 	{
 		// ------------------------------------------------------------ helpers
 		/// <summary>A quest terminal laid out around the player (as the editor would), entered, then switched off.</summary>
@@ -51,7 +51,6 @@ namespace Game.Tests
 
 		static int Count(GameRun game, string text) { return game.Log.Count(l => l.Contains(text)); }
 
-		// ------------------------------------------------------------ job 11
 		[Fact]
 		public void QuestTerminalGivesQuestAndQuestLogListsIt()
 		{
@@ -143,7 +142,6 @@ namespace Game.Tests
 			}
 		}
 
-		// ------------------------------------------------------------ job 12
 		[Fact]
 		public void ActionChainPlaysOneKeyPerFrameAndWaits()
 		{
@@ -208,7 +206,6 @@ namespace Game.Tests
 			}
 		}
 
-		// ------------------------------------------------------------ job 13
 		[Fact]
 		public void TalkTerminalPausesAndContinueButtonEndsConversation()
 		{
@@ -236,7 +233,6 @@ namespace Game.Tests
 			}
 		}
 
-		// ------------------------------------------------------------ job 14
 		[Fact]
 		public void LayerChangeUnlocksAchievementOnceAndReportsToGooglePlay()
 		{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class WorldJobsTests
+	public class WorldTests
 	{
 		/// <summary>Lays out a creature as the player prefab is laid out (root, head with body, trigger and
 		/// solid spheres, sparkle, controller, one-link tail, pawn; a look target with a child),
@@ -36,7 +36,6 @@ namespace Game.Tests
 			}
 		}
 
-		// ---------------------------------------------------------------- job 19
 		[Fact]
 		public void CreatureSteersToAnElementAndEatsIt()
 		{
@@ -189,7 +188,6 @@ namespace Game.Tests
 			}
 		}
 
-		// ---------------------------------------------------------------- job 22
 		static void LayOutSamples(GameRun game)
 		{
 			game.Do("new Door", "add Door UniqueIdentifier", "add Door Rigidbody", "set Door Rigidbody.useGravity false", "add Door OpenDoor",

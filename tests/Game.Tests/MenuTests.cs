@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 1-5, 10 and 23: start, slots, level choice, pause and reset.</summary>
-	public class MenuJobsTests
+	/// <summary>Start, slots, level choice, pause and reset.</summary>
+	public class MenuTests
 	{
 		static bool Playing(string clip) { return soundPlayer.instance.channels.Any(c => c.isPlaying && c.clip != null && c.clip.name == clip); }
 		static string SavePath(GameRun game, int slot) { return Path.Combine(game.DataPath, "SaveStates", "Slot_" + slot + ".sav"); }

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 6 swim, 7 absorb and level up, 8 create a gene, 9 use the skill, 21 end of the game.</summary>
-	public class PlayJobsTests
+	/// <summary>Swim, absorb and level up, create a gene, use the skill, end of the game.</summary>
+	public class PlayTests
 	{
 		/// <summary>A collectable laid out like the level editor does, at the player's position plus an offset.</summary>
 		static GameObject Drop(GameRun game, string name, int element, float dx = 0)
