@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: the start of the game. Loads the first scene, then reads the
-// commands of HOST.md from standard input, one a line, and runs frames as they ask.
+// commands listed in the README from standard input, one a line, and runs frames as they ask.
 using System;
 
 namespace UnityPlayer

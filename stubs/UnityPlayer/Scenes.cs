@@ -1,6 +1,6 @@
 // Stand-in for the Unity player: instead of scene files, builders that create only the objects the
-// scripts look up by name, with the components they read from them (HOST.md, "Scenes"). No level
-// design, no art: every mesh, sound and texture is a blank placeholder.
+// scripts look up by name, with the components they read from them. No level design, no art:
+// every mesh, sound and texture is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using PixelCrushers.DialogueSystem;
