@@ -36,9 +36,7 @@ public class Platform : MonoBehaviour
         go.name = "Platform";
         DontDestroyOnLoad(go);
 
-        IPlatform platform = go.AddComponent<AndroidPlatform>();
-
-        return platform;
+        return go.AddComponent<AndroidPlatform>();
 
 	}
 

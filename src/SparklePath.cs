@@ -26,7 +26,6 @@ public class SparklePath : MonoBehaviour
 	}
 	public sparklePathPoint closestPoint(Vector3 toPosition)
 	{
-		sparklePathPoint returnPoint = new sparklePathPoint();
 		float foundDistance = Mathf.Infinity;
 		int foundPointID = -1;
 		foreach(sparklePathPoint p in pathPoints)
@@ -40,8 +39,7 @@ public class SparklePath : MonoBehaviour
 				foundPointID = pathPoints.IndexOf(p);
 			}
 		}
-		returnPoint = pathPoints[foundPointID];
-		return returnPoint;
+		return pathPoints[foundPointID];
 	}
 	public sparklePathPoint nextPoint(int currPointID)
 	{
@@ -57,8 +55,7 @@ public class SparklePath : MonoBehaviour
 			if(loopedPath == true)
 				newID = 0;
 		}
-		sparklePathPoint returnPoint = pathPoints[newID];
-		return returnPoint;
+		return pathPoints[newID];
 	}
 	public sparklePathPoint nextPoint(sparklePathPoint currPoint)
 	{
@@ -74,7 +71,6 @@ public class SparklePath : MonoBehaviour
 			if(loopedPath == true)
 				newID = 0;
 		}
-		sparklePathPoint returnPoint = pathPoints[newID];
-		return returnPoint;
+		return pathPoints[newID];
 	}
 }

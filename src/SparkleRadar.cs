@@ -25,12 +25,9 @@ public class SparkleRadar : MonoBehaviour {
 		// Creates 21 per-layer lists (indices 0 to 20), so registerElement and run need a layer in
 		// that range or the indexer throws.
 		for (int i = 0; i <= 20; i++){
-			List<GameObject> tmpElements = new List<GameObject>();
-			redElements.Add(tmpElements);
-			List<GameObject> tmpElements2 = new List<GameObject>();
-			greenElements.Add(tmpElements2);
-			List<GameObject> tmpElements3 = new List<GameObject>();
-			blueElements.Add(tmpElements3);
+			redElements.Add(new List<GameObject>());
+			greenElements.Add(new List<GameObject>());
+			blueElements.Add(new List<GameObject>());
 		}
 	}
 	

@@ -64,11 +64,9 @@ public class SparkleSettingsManager : MonoBehaviour {
 	public void initializeSettings(){
 		// This assigns a reference, so later changes also show up in defaultSettings.
 		currentSettings = defaultSettings;
-		Vector2 resolution;
 		// The first run saves the current screen size and fullscreen state so the file matches
 		// what is shown now.
-		resolution = new Vector2(Screen.width, Screen.height);
-		currentSettings.resolution = resolution;
+		currentSettings.resolution = new Vector2(Screen.width, Screen.height);
 		currentSettings.fullscreen = Screen.fullScreen;
 		saveSettings();
 		

@@ -76,22 +76,18 @@ namespace SparkleGame
         {
             // The social button is hidden only when one of the four named panels fades in; every
             // fade-out, and every fade-in of another panel, shows it.
-            bool b = false;
+            bool hideSocial = false;
             if (isFadeIn)
             {
-                b = panel.name == "Panel - World"
+                hideSocial = panel.name == "Panel - World"
                     || panel.name == "Panel - Back"
                     || panel.name == "Panel - Delete"
                     || panel.name == "Panel - GUI";
             }
-            else
-            {
-                b = false;
-            }
             SocialButton social = UnityEngine.Object.FindObjectOfType<SocialButton>();
             if (social != null)
             {
-                social.SetVisible(!b);
+                social.SetVisible(!hideSocial);
             }
         }
 

@@ -140,8 +140,7 @@ namespace SparkleGame
 			float y = System.Single.Parse(temp[1], System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
 			float z = System.Single.Parse(temp[2], System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
 
-			Vector3 rValue = new Vector3(x, y, z);
-			return rValue;
+			return new Vector3(x, y, z);
 		}
 
 	}

@@ -71,9 +71,7 @@ namespace SparkleGame
 		public static FileInfo[] availableSaveStates(){
 			DirectoryInfo dir = GetSaveGameDirectoryInfo();
 			// Sorted oldest first by file creation time.
-			FileInfo[] info = dir.GetFiles("*.sav").OrderBy(p => p.CreationTime).ToArray();
-
-			return info;
+			return dir.GetFiles("*.sav").OrderBy(p => p.CreationTime).ToArray();
 		}
 
 		public static void saveBlock(saveGameBlock blockToSave){
@@ -101,17 +99,17 @@ namespace SparkleGame
 		/// error and returns defaultSlot.
 		/// </summary>
 		public static int getSlotFromFile(string fname, int defaultSlot = 0){
-			string t = fname;
-			t = t.Replace("Slot_", string.Empty);
-			t = t.Replace(".sav", string.Empty);
+			string slotText = fname;
+			slotText = slotText.Replace("Slot_", string.Empty);
+			slotText = slotText.Replace(".sav", string.Empty);
 		
-			int r = 0;
-			if(!int.TryParse(t, out r) )
+			int slot = 0;
+			if(!int.TryParse(slotText, out slot) )
 			{
-				Debug.Log("ERROR " + fname + " :: " + r);
-                r = defaultSlot;
+				Debug.Log("ERROR " + fname + " :: " + slot);
+                slot = defaultSlot;
 			}
-			return r;
+			return slot;
 		}
 
 		public static int getFreeSlot(){
@@ -127,9 +125,9 @@ namespace SparkleGame
 
 			foreach (FileInfo fi in fis) {
 				// A file name that does not parse counts as slot 0, so it marks slot 0 as taken.
-				int r =getSlotFromFile(fi.Name, 0);
-				if(r<100 && r >=0)
-				isFilled[r] = true;
+				int slot =getSlotFromFile(fi.Name, 0);
+				if(slot<100 && slot >=0)
+				isFilled[slot] = true;
 			}
 			
 			for (int i = 0; i < isFilled.Length; i++)
