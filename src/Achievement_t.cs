@@ -7,8 +7,8 @@ public class Achievement_t
     
     public AchievementID m_eId;		// The enum to identify this achievement
     public string m_strAchievementID;	// The string ID used in code
-    public string m_strName;	// The string ID used in code
-    public string m_strDescription;	// The string ID used in code
+    public string m_strName;	// The name shown to the player
+    public string m_strDescription;	// The description shown to the player
 
     public bool m_bAchieved;
 

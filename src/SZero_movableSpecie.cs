@@ -11,7 +11,7 @@ public class SZero_movableSpecie : MonoBehaviour {
 	
 	Transform target;
 	
-	SZero_movableSpecieT T;
+	SZero_movableSpecieT grabber;
 	
 	public bool working;
 	public Transform nest;
@@ -34,7 +34,7 @@ public class SZero_movableSpecie : MonoBehaviour {
 		
 		t = Random.Range (1f, 100f);
 		
-		T = GetComponentInChildren <SZero_movableSpecieT>();
+		grabber = GetComponentInChildren <SZero_movableSpecieT>();
 		
 		if (!isDistractor) {
 			// Non-distractor speed is always set here, so the inspector value only matters for
@@ -49,12 +49,12 @@ public class SZero_movableSpecie : MonoBehaviour {
 			return;
 		}
 		
-		float _speed = 1f;
+		float turnSpeed = 1f;
 		if (isDistractor) {
-			_speed = 10f;
+			turnSpeed = 10f;
 		}
 		
-		transform.rotation = Quaternion.Lerp (transform.rotation, targetRotation.rotation, Time.fixedDeltaTime * _speed);
+		transform.rotation = Quaternion.Lerp (transform.rotation, targetRotation.rotation, Time.fixedDeltaTime * turnSpeed);
 		
 		// t starts at a random value so that creatures of the same kind wiggle out of phase.
 		t += Time.fixedDeltaTime * 20f;

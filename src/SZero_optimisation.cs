@@ -12,10 +12,10 @@ public class SZero_optimisation : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Hides every layer whose name lacks the current layer number, then shows layers i-1, i and
-	/// i+1, but only those the game state has reached. Layers are assumed to be indexed 0 to 9.
+	/// Hides every layer whose name lacks the current layer number, then shows layers playerLayer-1,
+	/// playerLayer and playerLayer+1, but only those the game state has reached. Layers are assumed to be indexed 0 to 9.
 	/// </summary>
-	public void setupLayers (int i) {
+	public void setupLayers (int playerLayer) {
 		
 		foreach (Transform t in layers) {
 			if (!t.name.Contains (SparkleController.currentPlayer.currentLayer + string.Empty)) {
@@ -24,7 +24,7 @@ public class SZero_optimisation : MonoBehaviour {
 		}
 		
 		for (int a = 0 ; a < 10 ; a++) {
-			if (a == i || a == i - 1 || a == i + 1) {
+			if (a == playerLayer || a == playerLayer - 1 || a == playerLayer + 1) {
 				if (SZero_Game.instance.gameState >= a) {
 					layers[a].gameObject.SetActive (true);
 				}

@@ -44,25 +44,25 @@ public class SZero_randomChainSegment : MonoBehaviour {
 		desiredElements = _list;
 		
 		if (p.level > 5) {
-			List <int> _temp = new List<int>();
+			List <int> _picked = new List<int>();
 
 			for (int i = 0; i < rndElementCount; i++) {
-				int _int = Random.Range (0, rndElements.Count);
+				int _index = Random.Range (0, rndElements.Count);
 				
 				// Rerolls until the index is one of the desired elements. This loops forever if no
 				// desired index lies in the range 0 to Count-1.
-				while (!desiredElements.Contains (_int)) {
-					_int = Random.Range (0, rndElements.Count);
+				while (!desiredElements.Contains (_index)) {
+					_index = Random.Range (0, rndElements.Count);
 				}
 				
-				if (_temp.Contains (_int)) {
+				if (_picked.Contains (_index)) {
 					// A repeated pick ends the decoration early; working is cleared below.
 					break;
 				}
 				
-				_temp.Add(_int);
+				_picked.Add(_index);
 				
-				randomChainElementDefinition _d = rndElements[_int];
+				randomChainElementDefinition _d = rndElements[_index];
 				
 				GameObject _o = _d.o;
 				GameObject _lo = Instantiate (_o, transform.position, transform.rotation) as GameObject;
@@ -71,7 +71,7 @@ public class SZero_randomChainSegment : MonoBehaviour {
 				
 				// Scale grows with level and is capped at 1. Level 6 gives 0.6, and level 10 or
 				// above gives 1.
-				float treshold = (float)p.level * 0.1f;
+				float treshold = p.level * 0.1f;
 				if (treshold > 1f) {
 					treshold = 1f;
 				}
@@ -110,7 +110,7 @@ public class SZero_randomChainSegment : MonoBehaviour {
 				
 				float randomScale = Random.Range(0.5f, 1.5f);
 				
-				float treshold = (float)p.level * 0.15f;
+				float treshold = p.level * 0.15f;
 				if (treshold > 1f) {
 					treshold = 1f;
 				}

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class SZero_rcsMaster : MonoBehaviour {
 	
-	List <int> ints = new List <int>();
+	List <int> chainConfiguration = new List <int>();
 	
 	public bool isPlayerInstance = true;
 	
@@ -26,11 +26,11 @@ public class SZero_rcsMaster : MonoBehaviour {
 		// currentGameBlock are read.
 		yield return new WaitForSeconds (0.5f);
 		
-		GameObject _drnd = Resources.Load ("ChainPawns/newBorn/newBorn_segment", typeof (GameObject)) as GameObject;
-		SZero_randomChainSegment _src = _drnd.GetComponent<SZero_randomChainSegment>();
+		GameObject _segmentPrefab = Resources.Load ("ChainPawns/newBorn/newBorn_segment", typeof (GameObject)) as GameObject;
+		SZero_randomChainSegment _segment = _segmentPrefab.GetComponent<SZero_randomChainSegment>();
 		
-		if (_src != null) {
-			rndElements = _src.rndElements;
+		if (_segment != null) {
+			rndElements = _segment.rndElements;
 		}
 		
 		if (!SparkleGameManager.instance.isGameLoaded) {
@@ -43,7 +43,7 @@ public class SZero_rcsMaster : MonoBehaviour {
 				// rndElements needs at least 26 entries.
 				index = Mathf.RoundToInt (Random.Range (0f, 230f) * 0.1f);
 				
-				while (ints.Contains (index)) {
+				while (chainConfiguration.Contains (index)) {
 					index = Mathf.RoundToInt (Random.Range (0f, 250f) * 0.1f);
 				}
 				
@@ -61,7 +61,7 @@ public class SZero_rcsMaster : MonoBehaviour {
 						coreCount ++;
 					}
 					
-					ints.Add (index);
+					chainConfiguration.Add (index);
 					
 					if (wingsCount >= 1 && coreCount >= 3) {
 						break;
@@ -72,12 +72,12 @@ public class SZero_rcsMaster : MonoBehaviour {
 			}
 			
 			if (isPlayerInstance) {
-				SparkleGameManager.instance.currentGameBlock.chainConfiguration = ints;
+				SparkleGameManager.instance.currentGameBlock.chainConfiguration = chainConfiguration;
 			}
 		}
 		else {
 			if (isPlayerInstance) {
-				ints = SparkleGameManager.instance.currentGameBlock.chainConfiguration;
+				chainConfiguration = SparkleGameManager.instance.currentGameBlock.chainConfiguration;
 			}
 			else if (!isPlayerInstance) {
 				int index = 0;
@@ -87,7 +87,7 @@ public class SZero_rcsMaster : MonoBehaviour {
 				while (true) {
 					index = Mathf.RoundToInt (Random.Range (0f, 230f) * 0.1f);
 					
-					while (ints.Contains (index)) {
+					while (chainConfiguration.Contains (index)) {
 						index = Mathf.RoundToInt (Random.Range (0f, 250f) * 0.1f);
 					}
 					
@@ -103,7 +103,7 @@ public class SZero_rcsMaster : MonoBehaviour {
 							coreCount ++;
 						}
 						
-						ints.Add (index);
+						chainConfiguration.Add (index);
 						
 						if (wingsCount >= 1 && coreCount >= 3) {
 							break;
@@ -119,7 +119,7 @@ public class SZero_rcsMaster : MonoBehaviour {
 		
 		// Every segment below this object receives the same index list, once.
 		if (isPlayerInstance) {
-			BroadcastMessage ("randomizeChains", ints, SendMessageOptions.DontRequireReceiver);
+			BroadcastMessage ("randomizeChains", chainConfiguration, SendMessageOptions.DontRequireReceiver);
 		}
 		else {
 			updateRandomChains ();
@@ -129,8 +129,8 @@ public class SZero_rcsMaster : MonoBehaviour {
 	
 	public void updateRandomChains () {
 		
-		if (ints.Count > 0) {
-			BroadcastMessage ("randomizeChains", ints, SendMessageOptions.DontRequireReceiver);
+		if (chainConfiguration.Count > 0) {
+			BroadcastMessage ("randomizeChains", chainConfiguration, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

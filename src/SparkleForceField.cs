@@ -27,8 +27,8 @@ public class SparkleForceField : MonoBehaviour
 	private int randomPatternID;
 	private Vector3 force = Vector3.zero;
 	private System.Collections.Generic.List<Vector3> randomPattern = new System.Collections.Generic.List<Vector3>();
-	private float _timer;
-	private float _timer2;
+	private float _pushTimer;
+	private float _damageTimer;
 	// Use this for initialization
 	void Start () 
 	{
@@ -54,23 +54,23 @@ public class SparkleForceField : MonoBehaviour
 			return;
 		}
 
-		_timer += Time.deltaTime;
+		_pushTimer += Time.deltaTime;
 		// Setting the timer to 0 instead of subtracting the period means there is at most one push
 		// per frame, and any leftover time is thrown away. _frequency must stay above zero.
-		while(_timer >= _frequency)
+		while(_pushTimer >= _frequency)
 		{
-			_timer = 0;
+			_pushTimer = 0;
 			push();
 		}		
 
 		if (containsDamage) 
 		{
-			_timer2 += Time.deltaTime;
+			_damageTimer += Time.deltaTime;
 			// Works the same way as the push timer: at most one damage tick per frame, and
 			// damageFrequency must be above zero.
-			while(_timer2 >= damageFrequency)
+			while(_damageTimer >= damageFrequency)
 			{
-				_timer2 = 0;
+				_damageTimer = 0;
 				sendDamage();
 			}		
 		}

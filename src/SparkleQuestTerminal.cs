@@ -18,11 +18,11 @@ public class SparkleQuestTerminal : MonoBehaviour
 	
 	public string conditionQuestName = string.Empty;
 	
-	void execute (bool test, string msg)
+	void execute (bool runAction, string msg)
 	{
 		
-		// With test false, no quest action runs and only msg is shown.
-		if(test == true)
+		// With runAction false, no quest action runs and only msg is shown.
+		if(runAction == true)
 		{
 			// start conversation
 			if(_type == questTerminalType.Talk)
