@@ -139,7 +139,7 @@ public class InputManager : MonoBehaviour
 				// touchRect uses top-left origin like touch hit tests; pixelInset uses
 				// bottom-left, so y is flipped. Top 100 and height 50 on a 600 px screen gives
 				// 450.
-				usePixelOffset.y = Screen.height - usePixelOffset.y - usePixelOffset.height * 1;
+				usePixelOffset.y = Screen.height - usePixelOffset.y - usePixelOffset.height;
 				
 				guiTex.texture = definition.touchTexture;
 				guiTex.pixelInset = usePixelOffset;
@@ -219,7 +219,7 @@ public class InputManager : MonoBehaviour
 	/// <summary>
 	/// Holds the raw left stick X before dead zone and sensitivity; nothing in this class reads it.
 	/// </summary>
-	float __axisX;
+	float rawLeftStickX;
 	
 	void Update ()
 	{
@@ -602,7 +602,7 @@ public class InputManager : MonoBehaviour
 		
 				#region Joystick Dead Zone
 				if(definition._axisType == axisType._ControllerLeftJoystickX)
-				__axisX = definition._value;
+				rawLeftStickX = definition._value;
 				
 				// Sets values with magnitude below deadZone to 0 and passes larger ones unchanged,
 				// so the output jumps from 0 to deadZone.
@@ -648,14 +648,14 @@ public class InputManager : MonoBehaviour
 	/// </summary>
 	public float GetInputValue(string key)
 	{
-		inputDefinition returnValue;
+		inputDefinition definition;
 		
-		if(_inputsDict.TryGetValue(key, out returnValue))
+		if(_inputsDict.TryGetValue(key, out definition))
 		{
-			if(!returnValue.flippedAxis)
-				return returnValue._value;
+			if(!definition.flippedAxis)
+				return definition._value;
 			else
-				return returnValue._value * (-1);	
+				return definition._value * (-1);	
 		}
 			
 		return 0;
@@ -663,13 +663,13 @@ public class InputManager : MonoBehaviour
 	
 	public bool GetInput(string key)
 	{
-		inputDefinition returnValue;
+		inputDefinition definition;
 		
-		if(_inputsDict.TryGetValue(key, out returnValue))
+		if(_inputsDict.TryGetValue(key, out definition))
 		{
 			// Exact compare with 1, so analogue values or any sensitivity other than 1 rarely
 			// count as pressed.
-			if(returnValue._value == 1)
+			if(definition._value == 1)
 				return true;
 			else 
 				return false;
@@ -684,15 +684,15 @@ public class InputManager : MonoBehaviour
 	/// </summary>
 	public void UpdateRuntimeInput(string key, inputDefinition input)
 	{
-		inputDefinition returnValue;
+		inputDefinition oldDefinition;
 		
-		if(_inputsDict.TryGetValue(key, out returnValue))
+		if(_inputsDict.TryGetValue(key, out oldDefinition))
 		{
 			_inputsDict.Remove(key);
 			// The new definition is stored under the given key, not under its own _inputName.
 			_inputsDict.Add(key, input);
 			
-			int index = _inputs.IndexOf(returnValue);
+			int index = _inputs.IndexOf(oldDefinition);
 			if(index >= 0)
 				_inputs[index] = input;
 		}
@@ -732,12 +732,12 @@ public class InputManager : MonoBehaviour
 		_inputsDict.Clear();
 		_inputs.Clear();
 		
-		foreach(string def in loadedPreset.Keys)
+		foreach(string savedKey in loadedPreset.Keys)
 		{
 			// Keyed by each definition's _inputName, not the saved key; duplicate names throw
 			// partway, leaving both collections partly filled.
-			_inputsDict.Add(loadedPreset[def]._inputName, loadedPreset[def]);
-			_inputs.Add(loadedPreset[def]);
+			_inputsDict.Add(loadedPreset[savedKey]._inputName, loadedPreset[savedKey]);
+			_inputs.Add(loadedPreset[savedKey]);
 		}
 		
 		RestartInputs();
@@ -828,7 +828,7 @@ public class InputManager : MonoBehaviour
 				}
 				
 				usePixelOffset = definition.touchRect;
-				usePixelOffset.y = Screen.height - usePixelOffset.y - usePixelOffset.height * 1;
+				usePixelOffset.y = Screen.height - usePixelOffset.y - usePixelOffset.height;
 				
 				
 				guiTex.texture = definition.touchTexture;

@@ -257,10 +257,9 @@ public class SparkleActionManager : MonoBehaviour
 					SparkleGameManager.instance.isInMenus = true;
 					SparkleGameManager.instance.levelToLoadIndex = _a.keys[_currentKey].intVariable;
 					
-					string _confirmText = string.Empty;
 					// Shows the first entry of the target level's name values, so intVariable must
 					// be a valid level index.
-					_confirmText = "You've finished all quests in this area. \nGo to "+SparkleData.instance.data.levels[_a.keys[_currentKey].intVariable].info.Name.value[0]+"?";
+					string _confirmText = "You've finished all quests in this area. \nGo to "+SparkleData.instance.data.levels[_a.keys[_currentKey].intVariable].info.Name.value[0]+"?";
 					
 					//go to confirm change level
 					GameObject.Find("Label_confirmChangeLevel").GetComponent<UILabel>().text = _confirmText;

@@ -280,8 +280,7 @@ public class SparkleController : MonoBehaviour
 			// steering.
 			if (vert > 0.1f || vert < -0.1f || horiz <= -0.1f || horiz >= 0.1f )
 			{
-				Vector3 temp = Vector3.zero;
-				temp = transform.position + new Vector3(horiz,0,vert);
+				Vector3 temp = transform.position + new Vector3(horiz,0,vert);
 				// Each depth layer is 25 units tall, so layer 2 keeps the target at y = 50. The
 				// same 25-unit step moves worldPlane in goDown and goUp.
 				temp.y = currentLayer*25;
@@ -291,11 +290,11 @@ public class SparkleController : MonoBehaviour
 				transform.LookAt(lookTarget);
 				transform.rotation = Quaternion.Lerp(orgRot,transform.rotation,Time.fixedDeltaTime*player.player.stats.agility);
 				
-				Vector3 forceDirection = transform.position;
-				forceDirection.y = lookTarget.position.y;
+				Vector3 layerPosition = transform.position;
+				layerPosition.y = lookTarget.position.y;
 				// Pulls the body back to the current layer's height at a rate of 5 per second, so
 				// collisions cannot drift it between layers.
-				transform.position = Vector3.Lerp(transform.position,forceDirection,Time.fixedDeltaTime*5);
+				transform.position = Vector3.Lerp(transform.position,layerPosition,Time.fixedDeltaTime*5);
 				
 				// Stick and d-pad values are added together and then clamped, so diagonal input is
 				// not faster. For example, 0.6 + 0.8 = 1.4 is clamped to 1.

@@ -51,14 +51,14 @@ public class SparkleGameManager : MonoBehaviour
     public GameObject resumeButton;
 
     private List<UI_IntParamButton> paramButtons = new List<UI_IntParamButton>();
-    public void registerParamButton(UI_IntParamButton b)
+    public void registerParamButton(UI_IntParamButton button)
     {
-        paramButtons.Add(b);
+        paramButtons.Add(button);
     }
 
-    public void registerUWLBI(updateWorldLevelButtonIcon i)
+    public void registerUWLBI(updateWorldLevelButtonIcon icon)
     {
-        uwlbi.Add(i);
+        uwlbi.Add(icon);
     }
 
     void Update()
@@ -67,7 +67,7 @@ public class SparkleGameManager : MonoBehaviour
         // away.
         if (togglePauseCooldown > 0)
         {
-            togglePauseCooldown -= 1 * Time.deltaTime;
+            togglePauseCooldown -= Time.deltaTime;
         }
 
         // A platform overlay pauses the game but never unpauses it; the player resumes through the
@@ -77,10 +77,10 @@ public class SparkleGameManager : MonoBehaviour
         }
     }
 
-    public void addPanel(UIPanel p, bool s)
+    public void addPanel(UIPanel p, bool useScale)
     {
         panels.Add(p);
-        usePanelScale.Add(s);
+        usePanelScale.Add(useScale);
     }
 
     /// <summary>
@@ -121,8 +121,8 @@ public class SparkleGameManager : MonoBehaviour
     /// </summary>
     IEnumerator addSceneAsync(string sceneName)
     {
-        // A load already in progress makes this call do nothing; isLoading is cleared only at the
-        // end of setupScene.
+        // A load already in progress makes this call do nothing; isLoading is cleared at the end
+        // of setupScene or createDatablock.
         if (isLoading == true)
         {
             yield break;
@@ -214,10 +214,10 @@ public class SparkleGameManager : MonoBehaviour
 
         IsSceneLoading = false;
 
-        var tmpOb = GameObject.Find(objectToRoot);
+        var sceneRoot = GameObject.Find(objectToRoot);
         // Reparenting under this manager lets the next level load find and destroy the root by its
         // "SCENE" name.
-        tmpOb.transform.parent = transform;
+        sceneRoot.transform.parent = transform;
 
         setupScene(sceneName);
     }
@@ -237,43 +237,43 @@ public class SparkleGameManager : MonoBehaviour
             //load slots info
             GameObject buttons = GameObject.Find("SlotButtonsRoot");
             UI_IntParamButton[] slotButtons = buttons.transform.GetComponentsInChildren<UI_IntParamButton>();
-            int iterator = 0;
+            int buttonIndex = 0;
             // slotInfo maps a button index to the save slot number it stands for; pickSlot reads
             // it.
             slotInfo = new int[slotButtons.Length];
-            foreach (FileInfo t in saveGameManager.availableSaveStates())
+            foreach (FileInfo file in saveGameManager.availableSaveStates())
             {
-                if (t.Name.Contains("Slot_"))
+                if (file.Name.Contains("Slot_"))
                 {
-                    slotInfo[iterator] = saveGameManager.getSlotFromFile(t.Name);
-                    saveGameBlock tmpBlock = SparkleGame.saveGameManager.loadBlock(slotInfo[iterator]);
-                    slotButtons[iterator].GetComponentInChildren<UILabel>().text = tmpBlock.slotName;
-                    slotButtons[iterator].GetComponentInChildren<UIButton>().normalSprite = "hex_button_large_2";
+                    slotInfo[buttonIndex] = saveGameManager.getSlotFromFile(file.Name);
+                    saveGameBlock tmpBlock = SparkleGame.saveGameManager.loadBlock(slotInfo[buttonIndex]);
+                    slotButtons[buttonIndex].GetComponentInChildren<UILabel>().text = tmpBlock.slotName;
+                    slotButtons[buttonIndex].GetComponentInChildren<UIButton>().normalSprite = "hex_button_large_2";
                 }
-                // iterator also counts files without "Slot_" in their name, so such files use up a
+                // buttonIndex also counts files without "Slot_" in their name, so such files use up a
                 // button without filling it.
-                iterator++;
+                buttonIndex++;
             }
 
             //here we destroy unused buttons and buttons is sorted so we just have to destroy last until they are needed
-            if (iterator < 9)
+            if (buttonIndex < 9)
             {
-                int iter2 = 9 - iterator;
+                int buttonsToDestroy = 9 - buttonIndex;
                 for (int i = 9; i >= 0; i--)
                 {
-                    iter2--;
+                    buttonsToDestroy--;
                     Destroy(slotButtons[i].gameObject);
-                    if (iter2 == 0) break;
+                    if (buttonsToDestroy == 0) break;
                 }
             }
             else
             {
-                // With nine or more saves iterator points one past the last filled button, so it
+                // With nine or more saves buttonIndex points one past the last filled button, so it
                 // is moved back for the navigation link below.
-                iterator--;
+                buttonIndex--;
             }
             //assing enter button to last slot
-            slotButtons[iterator].GetComponent<UIKeyNavigation>().onClick = GameObject.Find("Button - Create");
+            slotButtons[buttonIndex].GetComponent<UIKeyNavigation>().onClick = GameObject.Find("Button - Create");
             //fade in panel
             StartCoroutine(Utilities.fadeInWindow(GameObject.Find("Panel - Main").GetComponent<UIPanel>(), menusFadeSpeed));
             isInMenus = true;
@@ -362,17 +362,17 @@ public class SparkleGameManager : MonoBehaviour
 
     }
 
-    public void pickSlot(int slotID)
+    public void pickSlot(int buttonIndex)
     {
         //pick slot and do logic
         GameObject buttons = GameObject.Find("SlotButtonsRoot");
         UI_IntParamButton[] slotButtons = buttons.transform.GetComponentsInChildren<UI_IntParamButton>();
-        pickedLabel = slotButtons[slotID].GetComponentInChildren<UILabel>();
+        pickedLabel = slotButtons[buttonIndex].GetComponentInChildren<UILabel>();
         // Button index and save slot number differ; slotInfo turns one into the other.
-        pickedSlot = slotInfo[slotID];
+        pickedSlot = slotInfo[buttonIndex];
         if (Debugger.AllowDebug)
         {
-            Debug.Log("Picked slot: " + slotInfo[slotID]);
+            Debug.Log("Picked slot: " + slotInfo[buttonIndex]);
         }
         // The label text "Create" marks an empty slot button.
         if (pickedLabel.text == "Create")
@@ -415,14 +415,14 @@ public class SparkleGameManager : MonoBehaviour
     public void applycreateSlot(int i)
     {
         //get input values from labels
-        UILabel slotName = GameObject.Find("TextInput_Name").GetComponentInChildren<UILabel>();
-        UILabel sparkle = GameObject.Find("TextInput_Sparkle").GetComponentInChildren<UILabel>();
-        string name = slotName.text;
-        string sname = sparkle.text;
+        UILabel slotNameLabel = GameObject.Find("TextInput_Name").GetComponentInChildren<UILabel>();
+        UILabel sparkleNameLabel = GameObject.Find("TextInput_Sparkle").GetComponentInChildren<UILabel>();
+        string name = slotNameLabel.text;
+        string sparkleName = sparkleNameLabel.text;
 
         // The placeholder texts count as empty names, so the slot is not created until both are
         // changed.
-        if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(sname) || name == "Your Name" || sname == "Sparkle Name")
+        if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(sparkleName) || name == "Your Name" || sparkleName == "Sparkle Name")
         {
             soundPlayer.instance.playSound(SparkleData.instance.data.errorSFX, soundPlayer.instance.defaultSettings, Vector3.zero);
             if (Debugger.AllowDebug)
@@ -471,8 +471,8 @@ public class SparkleGameManager : MonoBehaviour
         }
         IsSceneLoading = false;
 
-        GameObject tmpOb = GameObject.Find("PLAYER");
-        tmpOb.transform.parent = transform;
+        GameObject playerRoot = GameObject.Find("PLAYER");
+        playerRoot.transform.parent = transform;
 
         //create slot
         if (!isGameLoaded)
@@ -482,11 +482,11 @@ public class SparkleGameManager : MonoBehaviour
             string tmpSparkleName = GameObject.Find("TextInput_Sparkle").GetComponentInChildren<UILabel>().text;
             Player tmpPlayer = GameObject.Find("PLAYER").transform.FindChild("Head").GetComponent<SparklePlayer>().player;
             var tmpPersData = "";
-            List<int> tmpList = new List<int>();
-            tmpList.Add(0);
-            tmpList.Add(1);
+            List<int> unlockedLevels = new List<int>();
+            unlockedLevels.Add(0);
+            unlockedLevels.Add(1);
 
-            currentGameBlock = new saveGameBlock(gameVersion, pickedSlot, tmpSlotName, tmpSparkleName, tmpPlayer, tmpPersData, new List<int>(), tmpList, new List<int>(), Vector3.zero, 0);
+            currentGameBlock = new saveGameBlock(gameVersion, pickedSlot, tmpSlotName, tmpSparkleName, tmpPlayer, tmpPersData, new List<int>(), unlockedLevels, new List<int>(), Vector3.zero, 0);
 
 
             currentGameBlock.player.info.Name.value[0] = tmpSparkleName;
@@ -585,17 +585,17 @@ public class SparkleGameManager : MonoBehaviour
     private void loadLevel(int i)
     {
         //first check if level is unlocked
-        bool checkLevel = false;
+        bool isUnlocked = false;
         foreach (int l in currentGameBlock.unlockedLevels)
         {
             if (l == i)
             {
-                checkLevel = true;
+                isUnlocked = true;
                 break;
             }
         }
 
-        if (checkLevel)
+        if (isUnlocked)
         {
             if (i == 0) 
             {
@@ -634,7 +634,7 @@ public class SparkleGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// 1 confirms and loads level 0 (confirmLevel ignores its argument and uses levelToLoadIndex);
+    /// 1 confirms and loads levelToLoadIndex (confirmLevel ignores the 0 it is given);
     /// 0 closes the prompt and resumes.
     /// </summary>
     public void confirmChangeLevel(int i)
@@ -738,9 +738,9 @@ public class SparkleGameManager : MonoBehaviour
 
         // Without a loaded level the menu stays open and the pause flags are kept, though the
         // sound and cooldown have already run.
-        GameObject a = GameObject.Find("SCENE");
+        GameObject currentScene = GameObject.Find("SCENE");
 
-        if (a == null)
+        if (currentScene == null)
             return;
 
         // On resume the HUD and, when a competition runs, its panel fade in; every other

@@ -161,7 +161,7 @@ public class SparklePlayer : MonoBehaviour
 		// once when it ends, not every frame.
 		if(absorbCounter > 0)
 		{
-			absorbCounter -= 1.0f * Time.deltaTime;
+			absorbCounter -= Time.deltaTime;
 			if(elementsToggled == false)
 			{
 				elementsToggled = true;
@@ -386,9 +386,8 @@ public class SparklePlayer : MonoBehaviour
 			StartCoroutine(screenFader.instance.blinkScreen(new Color(1f, 0f, 0f, 0.3f), 0.1f, 0.5f));
 		}
 		
-		float finalDamage = dmg;
 		// Damage is rounded to whole HP; for example, 2.5 rounds to 2.
-		player.currentHp -= Mathf.RoundToInt(finalDamage) ;
+		player.currentHp -= Mathf.RoundToInt(dmg) ;
 		
 		if(playerInstance == true)
 		{
