@@ -42,7 +42,7 @@ public class AndroidPlatform : MonoBehaviour, IPlatform
         achievements = new Achievement_t[kNumAchievements];
         for (int i = 0; i < kNumAchievements; ++i)
         {
-            achievements[i] = new Achievement_t((AchievementID)i, AchievementIdsString[(int)i], String.Empty, String.Empty);             
+            achievements[i] = new Achievement_t((AchievementID)i, AchievementIdsString[i], String.Empty, String.Empty);             
         }
 
 		PlayGamesClientConfiguration config = new PlayGamesClientConfiguration.Builder()
@@ -158,7 +158,7 @@ public class AndroidPlatform : MonoBehaviour, IPlatform
 
     public void ResetAchievement(AchievementID achievement)
     {
-        ProgressAchievement(achievement, (uint)0, 100);
+        ProgressAchievement(achievement, 0, 100);
     }
 
     public string GetSaveDataPath()

@@ -77,43 +77,43 @@ public class SZero_galleryManager : MonoBehaviour {
 	public void takeSparkleSnapshot (int x) {
 		GameObject _pl = GameObject.Find ("PLAYER");		
 		records.Clear ();
-		List <Transform> _pt = new List <Transform> ();
+		List <Transform> _segments = new List <Transform> ();
 		
 		// Children are collected in reverse order. That order fixes which record list belongs to
 		// which segment, and adjustSparkleTailToRecord walks children the same way, so both loops
 		// must stay in step.
 		for (int i = _pl.transform.childCount - 1; i >= 0 ; i --) {
-			_pt.Add (_pl.transform.GetChild (i));
+			_segments.Add (_pl.transform.GetChild (i));
 		}
 		
 		//remove unnecessary objects
-		List <Transform> _tl = new List <Transform> ();
-		foreach (Transform t in _pt) {
+		List <Transform> _others = new List <Transform> ();
+		foreach (Transform t in _segments) {
 			if (!t.name.Contains ("newBorn_segment")) {
-				_tl.Add (t);
+				_others.Add (t);
 			}
 		}
 		
-		foreach (Transform t in _tl) {
-			_pt.Remove (t);
+		foreach (Transform t in _others) {
+			_segments.Remove (t);
 		}
 		
 		//gather records
-		foreach (Transform _c in _pt) {
+		foreach (Transform _c in _segments) {
 			List <SparkleGame.segmentRecord> _r = new List <SparkleGame.segmentRecord>();
 				 
 			Transform[] _t = _c.GetComponentsInChildren <Transform>();
-			List<Transform> _tp = new List <Transform>();
+			List<Transform> _decorations = new List <Transform>();
 				
 			foreach (Transform t in _t) {
-				_tp.Add(t);
+				_decorations.Add(t);
 			}
 			
 			// GetComponentsInChildren includes the segment itself. It is removed so that only its
 			// decorations are recorded.
-			_tp.Remove(_c);
+			_decorations.Remove(_c);
 			
-			foreach (Transform _tf in _tp) {
+			foreach (Transform _tf in _decorations) {
 				SparkleGame.segmentRecord _re = new SparkleGame.segmentRecord();
 				_re.name = _tf.name;
 				// Instances carry "(Clone)". Stripping it makes the name usable again as a
@@ -154,43 +154,43 @@ public class SZero_galleryManager : MonoBehaviour {
 	/// </summary>
 	void adjustSparkleTailToRecord () {
 		GameObject _pl = GameObject.Find ("PLAYER(Clone)");
-		List <Transform> _pt = new List <Transform> ();
+		List <Transform> _segments = new List <Transform> ();
 		
 		for (int i = _pl.transform.childCount - 1; i >= 0 ; i --) {
-			_pt.Add (_pl.transform.GetChild (i));
+			_segments.Add (_pl.transform.GetChild (i));
 		}
 		
 		//remove unnecessary objects
-		List <Transform> _tl = new List <Transform> ();
-		foreach (Transform t in _pt) {
+		List <Transform> _others = new List <Transform> ();
+		foreach (Transform t in _segments) {
 			if (!t.name.Contains ("newBorn_segment")) {
-				_tl.Add (t);
+				_others.Add (t);
 			}
 		}
 		
-		foreach (Transform t in _tl) {
-			_pt.Remove (t);
+		foreach (Transform t in _others) {
+			_segments.Remove (t);
 		}
 		
 		//destroy them
-		foreach (Transform _c in _pt) {
+		foreach (Transform _c in _segments) {
 			Transform[] _t = _c.GetComponentsInChildren <Transform>();
-			List<Transform> _tp = new List <Transform>();
+			List<Transform> _decorations = new List <Transform>();
 								
 			foreach (Transform t in _t) {
-				_tp.Add(t);
+				_decorations.Add(t);
 			}
 			
-			_tp.Remove (_c);
+			_decorations.Remove (_c);
 			
-			foreach (Transform _tf in _tp) {
+			foreach (Transform _tf in _decorations) {
 				Destroy(_tf.gameObject);
 			}
 		}
 		
 		//generate new pawns
-		foreach (List <SparkleGame.segmentRecord> l in loadedRecords) {
-			foreach (SparkleGame.segmentRecord r in l) {
+		foreach (List <SparkleGame.segmentRecord> segmentRecords in loadedRecords) {
+			foreach (SparkleGame.segmentRecord r in segmentRecords) {
 				GameObject o = Resources.Load (r.name, typeof (GameObject)) as GameObject;
 				
 				if (o != null && o.name != string.Empty) {
@@ -198,7 +198,7 @@ public class SZero_galleryManager : MonoBehaviour {
 					GameObject _o = Instantiate (o, transform.position, Quaternion.identity) as GameObject;
 					// IndexOf finds the list's position by reference. Each record list is a
 					// distinct object, so this gives the segment index.
-					_o.transform.parent = _pt[loadedRecords.IndexOf(l)];
+					_o.transform.parent = _segments[loadedRecords.IndexOf(segmentRecords)];
 					_o.transform.localScale = r.scale;
 					_o.transform.localRotation = r.rot;
 					_o.transform.localPosition = r.pos;
@@ -214,9 +214,9 @@ public class SZero_galleryManager : MonoBehaviour {
 			return;
 		}
 		
-		// l is true while loading() runs. Ignoring the request then stops a second load from
-		// starting over the first.
-		if (l) {
+		// isLoading is true while loading() runs. Ignoring the request then stops a second load
+		// from starting over the first.
+		if (isLoading) {
 			return;
 		}
 		
@@ -224,13 +224,13 @@ public class SZero_galleryManager : MonoBehaviour {
 		StartCoroutine (loading ());
 	}
 	
-	public bool l;
+	public bool isLoading;
 	/// <summary>
 	/// Loads the gallery scene if needed, then spawns a fresh player. It adds one plain segment per
 	/// recorded list, lays the segments out, and finally attaches the stored decorations.
 	/// </summary>
 	IEnumerator loading () {
-		l = true;
+		isLoading = true;
 		
 		if (Application.loadedLevelName != "00_gallery") {
 			Application.LoadLevel ("00_gallery");
@@ -286,15 +286,15 @@ public class SZero_galleryManager : MonoBehaviour {
 		
 		SparkleController.currentPlayer.GetComponent <SparkleTail>().adjustSegments(-1);	
 			
-		// l is cleared before the tail is rebuilt. adjustSparkleTailToRecord runs synchronously,
-		// so no input can slip in between.
-		l = false;
+		// isLoading is cleared before the tail is rebuilt. adjustSparkleTailToRecord runs
+		// synchronously, so no input can slip in between.
+		isLoading = false;
 	
 		adjustSparkleTailToRecord ();	
 	}
 	
 	public void nextSet (int i) {
-		if (l) {
+		if (isLoading) {
 			return;
 		}
 		
@@ -308,7 +308,7 @@ public class SZero_galleryManager : MonoBehaviour {
 	}
 	
 	public void previousSet (int i) {
-		if (l) {
+		if (isLoading) {
 			return;
 		}
 		
@@ -326,9 +326,7 @@ public class SZero_galleryManager : MonoBehaviour {
 	/// </summary>
 	public static FileInfo[] availableSparkleRecords () {
 		DirectoryInfo dir = new DirectoryInfo(SparkleGame.saveGameManager.GetGalleryGameDirectory());
-		FileInfo[] _f = dir.GetFiles("*.rec").OrderBy(p => p.CreationTime).ToArray(); 
-		
-		return _f;
+		return dir.GetFiles("*.rec").OrderBy(p => p.CreationTime).ToArray(); 
 	}
 	
 	public void resetApp (int i) {

@@ -12,8 +12,9 @@ public class SZero_optimisation : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Hides every layer whose name lacks the current layer number, then shows layers playerLayer-1,
-	/// playerLayer and playerLayer+1, but only those the game state has reached. Layers are assumed to be indexed 0 to 9.
+	/// Hides every layer whose name lacks the current layer number, then shows layers
+	/// playerLayer-1, playerLayer and playerLayer+1, but only those the game state has reached.
+	/// Layers are assumed to be indexed 0 to 9.
 	/// </summary>
 	public void setupLayers (int playerLayer) {
 		

@@ -250,8 +250,8 @@ public class SparkleGameManager : MonoBehaviour
                     slotButtons[buttonIndex].GetComponentInChildren<UILabel>().text = tmpBlock.slotName;
                     slotButtons[buttonIndex].GetComponentInChildren<UIButton>().normalSprite = "hex_button_large_2";
                 }
-                // buttonIndex also counts files without "Slot_" in their name, so such files use up a
-                // button without filling it.
+                // buttonIndex also counts files without "Slot_" in their name, so such files use up
+                // a button without filling it.
                 buttonIndex++;
             }
 
@@ -268,8 +268,8 @@ public class SparkleGameManager : MonoBehaviour
             }
             else
             {
-                // With nine or more saves buttonIndex points one past the last filled button, so it
-                // is moved back for the navigation link below.
+                // With nine or more saves buttonIndex points one past the last filled button, so
+                // it is moved back for the navigation link below.
                 buttonIndex--;
             }
             //assing enter button to last slot

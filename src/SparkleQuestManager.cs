@@ -83,22 +83,22 @@ public class SparkleQuestManager : MonoBehaviour
 		
 		// assign only first slot from QuestUI's pool - there is template UI placed in scene so there is no need to instantiate it again
 		GameObject firstUI = GameObject.Find("Window_quest_");
-		uiQuestObject q = new uiQuestObject();
-		q.root = firstUI;
-		q.anchor = firstUI.GetComponent("UIAnchor") as UIAnchor;
-		q.title = (firstUI.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel);
-		q.progress = (firstUI.transform.Find("Quest_progress").gameObject.GetComponent("UILabel") as UILabel);
-		q.sprite = (firstUI.transform.Find("questSeparator").gameObject.GetComponent("UISprite") as UISprite);
+		uiQuestObject templateEntry = new uiQuestObject();
+		templateEntry.root = firstUI;
+		templateEntry.anchor = firstUI.GetComponent("UIAnchor") as UIAnchor;
+		templateEntry.title = (firstUI.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel);
+		templateEntry.progress = (firstUI.transform.Find("Quest_progress").gameObject.GetComponent("UILabel") as UILabel);
+		templateEntry.sprite = (firstUI.transform.Find("questSeparator").gameObject.GetComponent("UISprite") as UISprite);
 		
-		q.title.text = string.Empty;
-		q.progress.text = string.Empty;
-		q.sprite.color = new Color(1f, 1f, 1f, 0f);
+		templateEntry.title.text = string.Empty;
+		templateEntry.progress.text = string.Empty;
+		templateEntry.sprite.color = new Color(1f, 1f, 1f, 0f);
 		
 		
 		// clean up remaining items in questUIs list
 		questUIs.Clear();
 		// add template UI
-		questUIs.Add(q);
+		questUIs.Add(templateEntry);
 		
 		string questsPicker = SparkleData.instance.data.levels[lvlID].associatedQuests;
 		// associatedQuests lists quest names separated by '|'.
@@ -112,8 +112,8 @@ public class SparkleQuestManager : MonoBehaviour
 			QuestState state = PixelCrushers.DialogueSystem.QuestLog.GetQuestState(questName);
 			if(state != QuestState.Active && state != QuestState.Success)
 				continue;
-			uiQuestObject entry = q;
-			if(q.title.text != string.Empty)
+			uiQuestObject entry = templateEntry;
+			if(templateEntry.title.text != string.Empty)
 			{
 				GameObject copy = Instantiate(firstUI, firstUI.transform.position, firstUI.transform.rotation) as GameObject;
 				copy.transform.parent = firstUI.transform.parent;
@@ -175,7 +175,7 @@ public class SparkleQuestManager : MonoBehaviour
 		string[] currentLevelNames =  levelPicker.Split('|');
 		GameObject questTemplate = GameObject.Find("Window_questLog");
 		GameObject questParent = GameObject.Find("QuestLog_scrollView");
-		int g = 0;
+		int shiftY = 0;
 		int n = -1;
 		foreach(string q in currentQuestsNames)
 		{
@@ -190,7 +190,7 @@ public class SparkleQuestManager : MonoBehaviour
 				
 				// Only the first shown quest reuses the scene template; every other shown quest
 				// gets a clone.
-				if(g == 0)
+				if(shiftY == 0)
 				{
 					(questTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[n] + " : " + q;
 					(questTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).text = DialogueLua.GetItemField(q, "Description").AsString;
@@ -212,33 +212,33 @@ public class SparkleQuestManager : MonoBehaviour
 				}
 				else
 				{
-					GameObject qTemplate = Instantiate(questTemplate, questTemplate.transform.position, questTemplate.transform.rotation) as GameObject;
-					qTemplate.transform.parent = questParent.transform;
-					qTemplate.transform.localScale = Vector3.one;
+					GameObject questEntry = Instantiate(questTemplate, questTemplate.transform.position, questTemplate.transform.rotation) as GameObject;
+					questEntry.transform.parent = questParent.transform;
+					questEntry.transform.localScale = Vector3.one;
 					// Each shown entry moves 150 units lower; hidden quests leave no gap.
-					qTemplate.transform.localPosition = questTemplate.transform.localPosition + new Vector3(0f,g,0f);
-					(qTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[n] + " : " + q;
-					(qTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).text = DialogueLua.GetItemField(q, "Description").AsString;
+					questEntry.transform.localPosition = questTemplate.transform.localPosition + new Vector3(0f,shiftY,0f);
+					(questEntry.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).text = currentLevelNames[n] + " : " + q;
+					(questEntry.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).text = DialogueLua.GetItemField(q, "Description").AsString;
 					
-					temporaryQuestLogEntries.Add(qTemplate);
+					temporaryQuestLogEntries.Add(questEntry);
 					
 					if(state == QuestState.Success)
 					{
-						(qTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).color = Color.gray ;
-						(qTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).color = Color.gray ;
+						(questEntry.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).color = Color.gray ;
+						(questEntry.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).color = Color.gray ;
 						
-						(qTemplate.transform.Find("successSprite").gameObject.GetComponent("UISprite") as UISprite).color = new Color(1f, 1f, 1f, 1f);
+						(questEntry.transform.Find("successSprite").gameObject.GetComponent("UISprite") as UISprite).color = new Color(1f, 1f, 1f, 1f);
 					}
 					else
 					{
-						(qTemplate.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).color = Color.white;
-						(qTemplate.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).color = Color.white ;
+						(questEntry.transform.Find("Quest_label").gameObject.GetComponent("UILabel") as UILabel).color = Color.white;
+						(questEntry.transform.Find("Quest_state").gameObject.GetComponent("UILabel") as UILabel).color = Color.white ;
 						
-						(qTemplate.transform.Find("successSprite").gameObject.GetComponent("UISprite") as UISprite).color = new Color(1f, 1f, 1f, 0f);
+						(questEntry.transform.Find("successSprite").gameObject.GetComponent("UISprite") as UISprite).color = new Color(1f, 1f, 1f, 0f);
 					}
-					(qTemplate.transform.Find("separator").gameObject.GetComponent("UISprite") as UISprite).alpha = 0.5f;
+					(questEntry.transform.Find("separator").gameObject.GetComponent("UISprite") as UISprite).alpha = 0.5f;
 				}
-				g-=150;
+				shiftY-=150;
 			}
 		}
 	}

@@ -52,15 +52,15 @@ public class SparkleTail : MonoBehaviour {
 
 	}
 	void FixedUpdate(){
-		if (SparkleGameManager.instance.isGamePaused || SZero_galleryManager.instance.l){ return; }
+		if (SparkleGameManager.instance.isGamePaused || SZero_galleryManager.instance.isLoading){ return; }
 		if (thisRigidbody == null){ return; }
 		timer -= Time.fixedDeltaTime * sinSpeed;
-		float f = thisRigidbody.velocity.magnitude;
+		float speed = thisRigidbody.velocity.magnitude;
 		// Sway speed grows with velocity: base 1 at speed 2 gives 2.8, capped at 10.
-		sinSpeed = baseSinSpeed * f + 0.8f;
+		sinSpeed = baseSinSpeed * speed + 0.8f;
 		sinSpeed = Mathf.Clamp(sinSpeed, 0f ,10f);
 		
-		sinStrength = baseSinStrength * f + 0.005f;
+		sinStrength = baseSinStrength * speed + 0.005f;
 		sinStrength = Mathf.Clamp(sinStrength, 0f, 0.05f);
 
 		// The wave spacing depends on length: 20 links give 0.2 × 3 = 0.6, 60 links give 0.6 × -1
@@ -111,11 +111,11 @@ public class SparkleTail : MonoBehaviour {
 			}
 			
 			tmpPos = chains[i].position;
-			int counterInt = i;
+			int cappedIndex = i;
 			// Sway grows along the first ten links, then stays at its full amount.
-			if (counterInt > 10){ counterInt = 10; }
-			tmpPos += chains[0].right * Mathf.Sin(timer + i*sinSize) * sinStrength * (counterInt * 0.25f);
-			tmpPos += chains[0].up  * Mathf.Sin(timer + i*(sinSize*0.5f)) * sinStrength * (counterInt * 0.1f);
+			if (cappedIndex > 10){ cappedIndex = 10; }
+			tmpPos += chains[0].right * Mathf.Sin(timer + i*sinSize) * sinStrength * (cappedIndex * 0.25f);
+			tmpPos += chains[0].up  * Mathf.Sin(timer + i*(sinSize*0.5f)) * sinStrength * (cappedIndex * 0.1f);
 			chains[i].position = tmpPos;
 		}
 	}
@@ -138,12 +138,11 @@ public class SparkleTail : MonoBehaviour {
 	/// is destroyed.
 	/// </summary>
 	IEnumerator scaleUpSegment(Transform segment, Vector3 targetScale, Vector3 baseScale){
-		Vector3 desiredScale = targetScale;
 		float timer = 0;
 		while(true){
 			if (timer > 1){break;}
 			if (!segment){ break; }
-			segment.localScale = Vector3.Lerp(baseScale, desiredScale, timer);
+			segment.localScale = Vector3.Lerp(baseScale, targetScale, timer);
 			timer += Time.deltaTime;
 			yield return null;
 		}
@@ -154,15 +153,15 @@ public class SparkleTail : MonoBehaviour {
 	/// the end piece.
 	/// </summary>
 	public void adjustSegments(int targetSetID){
-		SparkleGame.sparkleSegmentSet currentSet = new SparkleGame.sparkleSegmentSet();
-		int tmpInt = 0;
+		SparkleGame.sparkleSegmentSet currentSet;
+		int setIndex = 0;
 		if (targetSetID >= 0){
-			tmpInt = targetSetID;
+			setIndex = targetSetID;
 		}
 		else if (_player.playerInstance){
-			tmpInt = 0;
+			setIndex = 0;
 		}
-		currentSet = SparkleData.instance.data.segmentSets[tmpInt];
+		currentSet = SparkleData.instance.data.segmentSets[setIndex];
 		//head
 		GameObject headObject = transform.Find("Pawn").gameObject;
 		if (headObject.transform.childCount > 0){

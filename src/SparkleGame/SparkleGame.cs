@@ -75,11 +75,11 @@ namespace SparkleGame
 		/// The lists are stored by reference, so later changes to the caller's lists show up in
 		/// this save block.
 		/// </summary>
-		public saveGameBlock(float _version,int _slotNo,string _slot,string _sparkle,Player _player,string _persistent,List<int> _objects,List<int> _levels, List<int> _chainConfig, Vector3 _pposition, int _playerLayer)
+		public saveGameBlock(float _version,int _slotNo,string _slotName,string _sparkle,Player _player,string _persistent,List<int> _objects,List<int> _levels, List<int> _chainConfig, Vector3 _pposition, int _playerLayer)
 		{
 			slot = _slotNo;
 			gameVersion = _version;
-			slotName = _slot;
+			slotName = _slotName;
 			sparkleName = _sparkle;
 			player = _player;
 			persistentData = _persistent;
@@ -189,7 +189,7 @@ namespace SparkleGame
 		public List<Gene> genotype = new List<Gene>();
 		
 		//NECESARIO PARA GAME OVER y DATOS POST GAME OVER
-		public bool alive = true; //NUEVO -------------------------
+		public bool alive = true;
 
 		//POR JUEGO!
 		//CARGAS
