@@ -25,11 +25,11 @@ public class SZero_endMoviePlayback : MonoBehaviour {
 	private bool showEndTexts = false;
 	private float alpha = 0f;
 
-	private float alpha2 = 0f;
+	private float text2Alpha = 0f;
 
 	private float counter = 0f;
 
-	private float alpha3 = 1f;
+	private float fadeOutAlpha = 1f;
 
 	void Update () {
 		// Text 1 fades in from alpha 0.8, text 2 crosses over it, then from alpha 2 text 2 fades
@@ -41,18 +41,18 @@ public class SZero_endMoviePlayback : MonoBehaviour {
 			}
 
 			if(alpha >= 0.8f){
-				alpha2 += Time.deltaTime*0.5f;
-				endTXT2_mat.color = new Color(0,0,0,alpha2);
-				endTXT1_mat.color = new Color(0,0,0,1f-alpha2);
+				text2Alpha += Time.deltaTime*0.5f;
+				endTXT2_mat.color = new Color(0,0,0,text2Alpha);
+				endTXT1_mat.color = new Color(0,0,0,1f-text2Alpha);
 				if(alpha >= 2f){
-					alpha3 -= Time.deltaTime*0.5f;
-					endTXT2_mat.color = new Color(0,0,0,alpha3);
+					fadeOutAlpha -= Time.deltaTime*0.5f;
+					endTXT2_mat.color = new Color(0,0,0,fadeOutAlpha);
 				}
 			}
 
 			// Once text 2 starts fading, music volume falls to 0 over 4 seconds, then the game
 			// saves and the reset scene loads.
-			if(alpha3 < 1){
+			if(fadeOutAlpha < 1){
 				counter += Time.deltaTime*0.25f;
 				soundPlayer.instance.adjustingVolume(1-counter);
 				if(counter > 1f){

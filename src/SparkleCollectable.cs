@@ -105,13 +105,13 @@ public class SparkleCollectable : MonoBehaviour {
 		}
 		
 		//get the resourece and parent it to this game object
-		GameObject _inst = Resources.Load(
+		GameObject _pawnPrefab = Resources.Load(
 			SparkleData.instance.data.collectableElements[elementIndex].pawnResourceName, typeof(GameObject)
 		) as GameObject;
 		
-		if(_inst!=null){
+		if(_pawnPrefab!=null){
 
-			GameObject _pawn = Instantiate(_inst, transform.position, transform.rotation) as GameObject;
+			GameObject _pawn = Instantiate(_pawnPrefab, transform.position, transform.rotation) as GameObject;
 			_pawn.transform.parent = transform;
 		
 		}

@@ -248,12 +248,12 @@ public class SparklePlayer : MonoBehaviour
 				soundPlayer.instance.playSound(SparkleData.instance.data.collectBlueSFX, soundPlayer.instance.defaultSettings, Vector3.zero);
 				Instantiate(SparkleData.instance.data.FX_CollectBlue, collision.transform.position, Quaternion.identity);
 			}
-			SparkleCollectable cType = collision.gameObject.GetComponent<SparkleCollectable>();
+			SparkleCollectable collectable = collision.gameObject.GetComponent<SparkleCollectable>();
 			// Every absorbable object must carry a SparkleCollectable whose elementIndex is valid
 			// for collectableElements.
-			Element e = SparkleData.instance.data.collectableElements[cType.elementIndex];
+			Element e = SparkleData.instance.data.collectableElements[collectable.elementIndex];
 			
-			if(cType.isRose == true)
+			if(collectable.isRose == true)
 			{
 				SparkleCommunityManager.instance.unlockAchivement(5);
 			}
